@@ -1,7 +1,5 @@
 using BrivoDor;
 using System.Xml.Schema;
-using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Windows.Forms;
 using BrivoDor.Localization;
 using System.Management;

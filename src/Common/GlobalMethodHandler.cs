@@ -18,7 +18,6 @@ using System.DirectoryServices;
 using System.IO;
 using System.Linq;
 using System.Management;
-using System.Management.Automation;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Reflection;
@@ -34,7 +33,6 @@ using System.Web;
 using System.Windows;
 using System.Windows.Threading;
 
-using Windows.ApplicationModel;
 using Windows.Management.Deployment;
 
 //======================End of Directives===============================

@@ -1,4 +1,4 @@
-using HP.ConnectWireless.ManagedWiFi;
+using IXVEVO.ConnectWireless.ManagedWiFi;
 using HPDiagnosticCoreLib;
 using BrivoDor.Common;
 using BrivoDor.Model.Contracts;

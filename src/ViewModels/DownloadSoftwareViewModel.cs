@@ -16,7 +16,6 @@ using BrivoDor.Common.Controls;
 using NLog;
 using System.Text.RegularExpressions;
 using System.Windows.Threading;
-using Pdsmq.PCL;
 
 namespace BrivoDor.ViewModels
 {

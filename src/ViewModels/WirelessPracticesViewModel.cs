@@ -13,7 +13,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Windows.Interop;
-using Windows.Devices.Enumeration;
 using BrivoDor.Model;
 using System.Windows;
 using System.ComponentModel;
