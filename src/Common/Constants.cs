@@ -106,11 +106,20 @@ namespace BrivoDor.Common
         public static String HP_MACRO_NAME = "hpmacronames.gpd";
         public static String HPSAPS_VERSION = "5.7.4";
         /// <summary>
+        /// Version of the telemetry report schema.
+        /// </summary>
+        public static String PSDr_ver_1_0 = "1.0";
+        /// <summary>
         /// Format string: {0} takes the language and {1} is appended after "dg-". With "en" and
         /// "ABC" it yields h_lang=en and h_keyword=dg-ABC. Any literal brace added here would have
         /// to be doubled for string.Format.
         /// </summary>
         public static String HP_HUB_LINK_FOR_NOTCONNETED_DEVICES = "https://hub.vendor.example/apps/Nav?h_pagetype=s-926&h_lang={0}&h_client=s-h-e019-1&h_keyword=dg-{1}";
+        /// <summary>
+        /// Format string of a help hub page: {0} takes the page type (HP_PageType_*), {1} the
+        /// language and {2} the country.
+        /// </summary>
+        public static String HP_HUB_LINK = "https://hub.vendor.example/apps/Nav?h_pagetype={0}&h_lang={1}&h_cc={2}&h_client=s-h-e019-1";
         public static String HP_GPD_UPDATE_DATE = "2014/06/20";
         public static String SFS_URL_1 = "https://vendor.example/embed/sfs/docl?client=PSD-01";
         public static String SFS_URL_2 = "https://vendor.example/embed/sfs/doc?client=PSD-01";

@@ -1,12 +1,10 @@
 using BrivoDor;
 using System.Xml.Schema;
 using System.Windows.Forms;
-using BrivoDor.Localization;
 using System.Management;
 using System.Windows;
 using System.Web;
 using NLog;
-using BrivoDor.Models;
 using HPDiagnosticCoreLib;
 
 namespace BrivoDor.Common
@@ -271,7 +269,14 @@ namespace BrivoDor.Common
         INSTALL_UPDATES = 9,
         UPDATE_PROGRESS = 10,
         UPDATE_RESTART = 11,
-        INSTALL_SOFTWARE_REQUIRED = 12
+        INSTALL_SOFTWARE_REQUIRED = 12,
+
+        // Test pages, by their printer service code (SelectedDeviceManager.InvokePrinterService).
+        iBrandQualityPage = Constants.PRINTER_SERVICE_QUALITY_PAGE,
+        iDiagnosticPage = Constants.PRINTER_SERVICE_DIAG_PAGE,
+        iPrinterHomePage = Constants.PRINTER_SERVICE_DEMO_PAGE,
+        iPrintUsagePage = Constants.PRINTER_SERVICE_USAGE_PAGE,
+        iSuppliesStatusPage = Constants.PRINTER_SERVICE_SUPPLIES_STATUS_PAGE
     }
 
     /// <summary>

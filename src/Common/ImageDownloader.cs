@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Caliburn.Micro;
 using HPDiagnosticCoreLib;
 using BrivoDor.Common.Contracts;
-using BrivoDor.Events;
 using BrivoDor.Model;
 using NLog;
 

@@ -45,7 +45,7 @@ namespace BrivoDor.Model
             _devdetials.AlignPHSupport = _deviceManager.IsAlignPHSupported();
             _devdetials.PQSupport = _deviceManager.ISPQSupported();
             _devdetials.PrintDiagSupport = _deviceManager.IsPrintDiagPageSupported();
-            _devdetials.WebServiceEnabled = _deviceManager.IsWebServiceAvailable();
+            _devdetials.WebServiceSupport = _deviceManager.IsWebServiceAvailable();
             _devdetials.DeviceModelName = _deviceManager.SelectedDevice.DeviceModelName;
             _devdetials.SerialNumber = _deviceManager.SelectedDevice.SerialNumber;
             _devdetials.ProductNumber = _deviceManager.ProductNumber;

@@ -52,7 +52,7 @@ namespace BrivoDor.Model
             try
             {
                 XMLHandler xmlhandler = new XMLHandler();
-                Uri uri = new Uri(Constants.IXTALIO_UPDATE_LINK);
+                Uri uri = new Uri(Constants.HPPSDR_UPDATE_LINK);
 
                 string fileDirectoryLocation = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 // Downloads into the directory of the executing assembly, replacing any earlier

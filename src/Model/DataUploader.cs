@@ -54,7 +54,7 @@ namespace BrivoDor.Model
             _api.SetLocalSubfolderPath(temp);
 
             // The opt-in flag is applied before StartupAsync is awaited.
-            await _api.SetUserOptInAsync(Common.GlobalDataHandler.bOptInAllowed);
+            await _api.SetUserOptInAsync(Common.GlobalDataHandler.AllowDataUpload);
             await _api.StartupAsync("BrivoDor", why, how, trackSystemInfo, trackPrintQueueInfo);
         }
 

@@ -227,7 +227,7 @@ namespace BrivoDor.Model
                     objmacroGPD.FindandFixHPMacroNameGPDIssueifExists();
 
                     //Skip Upload data to Pepto if OptIn Disallowed or No Internet Connection or Device is not supported 
-                    if (GlobalDataHandler.bOptInAllowed && GlobalMethodHandler.IsInternetConnected() && IsDeviceSupportedForDataUpload())
+                    if (GlobalDataHandler.AllowDataUpload && GlobalMethodHandler.IsInternetConnected() && IsDeviceSupportedForDataUpload())
                     {
                         //We need to post pepto after software updated with new keys
                         await Task.Run(() => PostToPepto());                        

@@ -230,6 +230,16 @@ namespace BrivoDor.Model
             return networkStatus;
         }
         /// <summary>
+        /// Makes the printer the selected one, with its device library device.
+        /// </summary>
+        /// <param name="hpDevice">Printer to select.</param>
+        public void SetSelectedDevice(HPDevice hpDevice)
+        {
+            _selHpDevice = hpDevice;
+            _selectedDevice = hpDevice.Device;
+        }
+
+        /// <summary>
         /// For setting next view in viewModel
         /// </summary>
         /// <param name="nextView">Next View.</param>
@@ -306,12 +316,12 @@ namespace BrivoDor.Model
 
                 var queueDevices = await Task.Run(async () => await DeviceInformation.FindAllAsync(
                     "System.Devices.ClassGuid:=\"{4d36e979-e325-11ce-bfc1-08002be10318}\" AND System.Devices.CompatibleIds:~~\"1284_CID_MS_IPP\" OR System.Devices.CompatibleIds:~~\"1284_CID_MS_MPS\"",
-                    Constants.PsaDeviceInformationProps,
+                    Constants.PSADeviceInformationProperties,
                     DeviceInformationKind.Device));
                 logger.Log(LogLevel.Info, "QueueDevice Count : {0}", queueDevices.Count);
                 foreach (DeviceInformation deviceInformation in queueDevices)
                 {
-                    string friendlyName = ReadDeviceInfoPropertyStringValue(deviceInformation, Constants.PropKeyName);
+                    string friendlyName = ReadDeviceInfoPropertyStringValue(deviceInformation, Constants.ITEM_NAME_DISPLAY_PROP);
 
                     if (this.IsRqueue(friendlyName))
                     {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using BrivoDor.Common;
-using BrivoDor.Global;
 
 namespace BrivoDor.Model
 {

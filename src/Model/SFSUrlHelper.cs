@@ -152,6 +152,21 @@ namespace BrivoDor.Model
         }
 
         /// <summary>
+        /// Queries the support link service at scheme + query and returns the solution link of its
+        /// answer; empty when there is none.
+        /// </summary>
+        private string GetGenealSFSURL(StringBuilder query, string scheme)
+        {
+            string sUriResponse = string.Empty;
+            string sSFSUrl = string.Empty;
+            if (ReadResponseFromUri(scheme + query, ref sUriResponse))
+            {
+                ParseFirmWareUpdateStatus(sUriResponse, ref sSFSUrl);
+            }
+            return sSFSUrl;
+        }
+
+        /// <summary>
         /// Returns true only for a non-empty body. A WebException gives false, and any other
         /// exception propagates to the caller. The URI is path-encoded first, so spaces become %20.
         /// </summary>

@@ -1,6 +1,5 @@
 using HPDiagnosticCoreLib;
 using BrivoDor.Common;
-using BrivoDor.DataLayer;
 using BrivoDor.Model.Contracts;
 using BrivoDor.Model.Helper;
 using Microsoft.Win32;

@@ -1,5 +1,4 @@
 using BrivoDor.Common;
-using BrivoDor.Common.Localization;
 using NativeWiFi;
 using Newtonsoft.Json;
 using NLog;

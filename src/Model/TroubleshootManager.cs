@@ -346,7 +346,7 @@ namespace BrivoDor.Model
             {
                 deviceDefaultInstall = "DeviceInstall";
             }
-            if (TroubleShootDeviceConnectionType.USB == deviceConnectionType)
+            if (TroubleShootDeviceConnectionType.USB_DEVICE == deviceConnectionType)
             {
                 issue.Append("Usb");
             }

@@ -1,5 +1,4 @@
 using BrivoDor.Common;
-using BrivoDor.Framework;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

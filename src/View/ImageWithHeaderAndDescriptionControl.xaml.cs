@@ -3,7 +3,7 @@ using System.Windows.Input;
 
 namespace BrivoDor.View
 {
-  public partial class ImageWithHeaderAndDescriptionControl
+  public partial class ImageWithHeaderAndDescriptionControl : System.Windows.Controls.UserControl
   {
 
     public ImageWithHeaderAndDescriptionControl()

@@ -886,7 +886,7 @@ namespace BrivoDor.ViewModels
 			_autofixSummary = new StringBuilder();
 			foreach (PrintDiagnoseItem diagItem in _printDiagnoseItems)
 			{
-                if (StatusOptions.Success == diagItem.AutofixStatus)
+                if (AUTOFIX_STATUS.AUTOFIX_SUCCESS == diagItem.AutofixStatus)
 				{
 					DIAGNOSE_STATE state = diagItem.DiagnoseState;
 					// Throws KeyNotFoundException when a successfully autofixed item's state has

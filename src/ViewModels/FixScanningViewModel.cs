@@ -769,7 +769,7 @@ namespace BrivoDor.ViewModels
 		}
 
 		/// <summary>
-		/// Lists one bullet per item whose AutofixStatus is NotNeed, as "- text" followed by a line
+		/// Lists one bullet per item whose AutofixStatus is AUTOFIX_SUCCESS, as "- text" followed by a line
 		/// break.
 		/// </summary>
 		private void ShowBullettedListForAutofix()
@@ -777,7 +777,7 @@ namespace BrivoDor.ViewModels
 			_autofixSummary = new StringBuilder();
 			foreach (ScanDiagnoseItem item in _scanDiagnoseItems)
 			{
-				if (item.AutofixStatus == AutofixStatus.NotNeed)
+				if (item.AutofixStatus == AUTOFIX_STATUS.AUTOFIX_SUCCESS)
 				{
 					SCANNER_DIAGNOSE_STATE state = item.DiagnoseState;
 					// Every state of such an item needs an entry in the map built by

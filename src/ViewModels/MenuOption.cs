@@ -1,17 +1,12 @@
 using NLog;
-using BrivoDor.Commands;
 using BrivoDor.Model;
 using System.Windows;
-using BrivoDor.Common.Services;
-using BrivoDor.Common.IO;
 using BrivoDor.Common;
 using BrivoDor.Common.Contracts;
 using BrivoDor.Model.Contracts;
 using Caliburn.Micro;
-using BrivoDor.Code;
 using HPDiagnosticCoreLib;
 using System.Runtime.CompilerServices;
-using BrivoDor.Common.Localization;
 using System.Net.NetworkInformation;
 
 namespace BrivoDor.ViewModels

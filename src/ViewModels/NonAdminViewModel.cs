@@ -4,11 +4,9 @@ using System.Windows.Input;
 using NLog;
 using BrivoDor.Common;
 using BrivoDor.Common.Contracts;
-using BrivoDor.Common.Diagnostics;
 using BrivoDor.Views;
 using BrivoDor.Model;
 using Caliburn.Micro;
-using BrivoDor.BL;
 using HPDiagnosticCoreLib;
 
 namespace BrivoDor.ViewModels

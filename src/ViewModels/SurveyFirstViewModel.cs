@@ -7,7 +7,6 @@ using System.Composition;
 using System.Windows;
 using System.Windows.Input;
 using NLog;
-using BrivoDor.Common.Diagnostics;
 using Caliburn.Micro;
 
 namespace BrivoDor.ViewModels

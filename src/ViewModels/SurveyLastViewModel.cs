@@ -7,7 +7,6 @@ using System.Windows.Input;
 using NLog;
 using System.Threading.Tasks;
 using Caliburn.Micro;
-using BrivoDor.Common.Diagnostics;
 
 namespace BrivoDor.ViewModels
 {

@@ -9,9 +9,7 @@ using BrivoDor.Model;
 using Caliburn.Micro;
 using System.Globalization;
 using System.Threading;
-using BrivoDor.BL;
 using NLog;
-using BrivoDor.Common.Diagnostics;
 using HPDiagnosticCoreLib;
 using System.Runtime.CompilerServices;
 

@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using NLog;
 using System.Diagnostics;
 using System.Threading;
-using BrivoDor.Containers;
 using System.Management;
 
 namespace BrivoDor.ViewModels

@@ -5,7 +5,6 @@ using BrivoDor.Common.Contracts;
 using BrivoDor.Common;
 using BrivoDor.Messages;
 using BrivoDor.Model.Contracts;
-using BrivoDor.Model.DataClasses;
 using BrivoDor.Properties;
 using BrivoDor.Views;
 using NLog;

@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using BrivoDor.Common;
 using BrivoDor.Common.Contracts;
-using BrivoDor.Dependencies.MessageBoxDialog;
 using BrivoDor.Messages;
 using BrivoDor.Model;
 using BrivoDor.Model.Contracts;
@@ -25,7 +24,7 @@ namespace BrivoDor.ViewModels
     /// Step that lists the wireless networks the printer reports. The chosen network is copied into
     /// the shared WirelessSetupUsingUSB instance, where the verify step reads it.
     /// </summary>
-    class WirelessSetupUsbSelectNetworkViewModel : Screen, IViewModel
+    class WirelessSetupUsbSelectNetworkViewModel : Caliburn.Micro.Screen, IViewModel
     {
         
         #region Private Section

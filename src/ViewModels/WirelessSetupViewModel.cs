@@ -6,7 +6,6 @@ using BrivoDor.Common.Contracts;
 using BrivoDor.Messages;
 using BrivoDor.Model;
 using BrivoDor.Model.Contracts;
-using BrivoDor.Model.DataClasses;
 using BrivoDor.Properties;
 using BrivoDor.Views;
 using NLog;

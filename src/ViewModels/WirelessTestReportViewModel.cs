@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using BrivoDor.Common;
 using BrivoDor.Common.Contracts;
-using BrivoDor.Dependencies.MessageBoxDialog;
 using BrivoDor.Messages;
 using BrivoDor.Model;
 using System;

@@ -1,4 +1,3 @@
-using BrivoDor.Common.IO;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
