@@ -273,7 +273,13 @@ namespace BrivoDor.Common
         INSTALL_UPDATES = 9,
         UPDATE_PROGRESS = 10,
         UPDATE_RESTART = 11,
-        INSTALL_SOFTWARE_REQUIRED = 12
+        INSTALL_SOFTWARE_REQUIRED = 12,
+        // Test pages, by the codes SelectedDeviceManager.InvokePrinterService takes.
+        iBrandQualityPage = 42,
+        iDiagnosticPage = 43,
+        iPrinterHomePage = 46,
+        iPrintUsagePage = 55,
+        iSuppliesStatusPage = 55
     }
 
     /// <summary>

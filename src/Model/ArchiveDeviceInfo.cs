@@ -65,7 +65,7 @@ namespace BrivoDor.Model
             _devdetials.FriendlyName = GetPrinterName(); 
             // USB is the default. Only a network connection also records the IP address.
             _devdetials.ConnectionType = "Usb";
-            if (SolviRo.DeviceConnectionType.Network == _deviceManager.GetConnectionType())
+            if (HPDiagnosticCoreLib.DeviceConnectionType.Network == _deviceManager.GetConnectionType())
             {
                 _devdetials.ConnectionType = "Network";
                 _devdetials.IPAddress = _deviceManager.SelectedDevice.IPAddress;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Caliburn.Micro;
 using HPDiagnosticCoreLib;
-using HPDiagnosticCoreLib.Classes;
 using BrivoDor.Common;
 using BrivoDor.Messages;
 using BrivoDor.Model;

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using Caliburn.Micro;
 using HPDiagnosticCoreLib;
-using HPDiagnosticCoreLib.Classes;
 using BrivoDor.Common;
 using BrivoDor.Common.Controls;
 using BrivoDor.Messages;

@@ -1,4 +1,3 @@
-using HPDiagnosticCore.Common.EntityClasses;
 using BrivoDor.Common;
 using BrivoDor.Messages;
 using BrivoDor.Model;

@@ -1,6 +1,4 @@
 using Caliburn.Micro;
-using HPDiagnosticCore.Common.EntityClasses;
-using HPDiagnosticCore.Common.EntityClasses.Messages;
 using BrivoDor.Common.Contracts;
 using BrivoDor.Common;
 using BrivoDor.Messages;

@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using System.Windows.Automation;
 using System.Windows.Interop;
 using BrivoDor.Common.Contracts;
-using HPDiagnosticCore.Common.EntityClasses;
 using System.Xml;
 using System.ServiceProcess;
 using System.IO.Ports;
