@@ -72,12 +72,9 @@ namespace HPDiagnosticCoreLib
     public enum SoftwareAvailability
     {
         Unknown = 0, SWA_UNKNOWN = 0, SoftwareAvailabilityUnknown = 0,
-        SWA_FUL = 1, FullSolutionInstalled = 1,
-        SWA_UWD = 2,
-        SWA_NPD = 3, NO_DRIVER_FOUND = 3,
-        SOL_SW_AVAILABLE = 4,
-        SOL_SW_UNAVAILABLE = 5,
-        SOL_SW_PATCH_ONLY = 6,
+        SWA_FUL = 1, FullSolutionInstalled = 1, SOL_SW_AVAILABLE = 1,
+        SWA_UWD = 2, SOL_SW_PATCH_ONLY = 2,
+        SWA_NPD = 3, NO_DRIVER_FOUND = 3, SOL_SW_UNAVAILABLE = 3,
         SWLSInstalled = 7,
         SoftwareNotInstalled = 8,
         LatestInstalled = 9,
