@@ -11,7 +11,6 @@ using System.Linq;
 using System.Runtime.Remoting.Lifetime;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using System.Windows.Forms;
 using System.Windows.Input;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
