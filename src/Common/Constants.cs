@@ -31,6 +31,10 @@ namespace BrivoDor.Common
         public static String SWLS_STAGING_URL = "https://solutions-staging.vendor.example/ediags/solutions/software?client=PSDR";
         public static String SWLS_HPU_URL = "https://solutions.vendor.example/ediags/solutions/software?client=PSDR";
         public static String HPU_PRODUCT_NUMBER = "DUMHPUSW";
+        /// <summary>
+        /// Product data service; PDSQueryHelper appends "&amp;name=value" parameters.
+        /// </summary>
+        public static String PDS_URL = "https://pds.vendor.example/productdata?client=PSDR";
 
         /// <summary>
         /// Page and action codes are compared as identifiers, so each value must stay unique. The

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Pdsmq;
 using System.Windows.Annotations.Storage;
-using BrivoDor.Resources;
 
 namespace BrivoDor.Model
 {

@@ -15,7 +15,6 @@ using System.Web;
 using HPDiagnosticCoreLib;
 using BrivoDor.Model.Contracts;
 using NLog;
-using BrivoDor.Resources;
 
 namespace BrivoDor.ViewModels
 {

@@ -23,7 +23,7 @@ namespace BrivoDor.ViewModels
     /// Step that lists the wireless networks the printer reports. The chosen network is copied into
     /// the shared WirelessSetupUsingUSB instance, where the verify step reads it.
     /// </summary>
-    class WirelessSetupUsbSelectNetworkViewModel : Caliburn.Micro.Screen, IViewModel
+    class WirelessSetupUsbSelectNetworkViewModel : Screen, IViewModel
     {
         
         #region Private Section

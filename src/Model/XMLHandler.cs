@@ -1,0 +1,31 @@
+using System.Xml;
+using BrivoDor.Common;
+
+namespace BrivoDor.Model
+{
+    /// <summary>
+    /// Reads values from the program's XML files.
+    /// </summary>
+    class XMLHandler
+    {
+        /// <summary>
+        /// Version published in an update file (path or URL): the text of its first Version
+        /// element, empty when it has none.
+        /// </summary>
+        public string XMLParsing(string xmlPath)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(xmlPath);
+            XmlNode version = doc.GetElementsByTagName("Version").Item(0);
+            return version == null ? string.Empty : version.InnerText.Trim();
+        }
+
+        /// <summary>
+        /// Language id (LCID) of the user interface, as text.
+        /// </summary>
+        public string GetLangId()
+        {
+            return GlobalMethodHandler.GetLangId().ToString();
+        }
+    }
+}
