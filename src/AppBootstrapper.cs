@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using BrivoDor.Common;
+using BrivoDor.Common.Contracts;
+using BrivoDor.Model;
+using BrivoDor.Model.Contracts;
+using BrivoDor.ViewModels;
+using Caliburn.Micro;
+using NLog;
+
+namespace BrivoDor
+{
+    /// <summary>
+    /// Starts the user interface once App_Startup has loaded the strings: creates the shared classes
+    /// and every screen once, then shows the shell as the main window.
+    /// </summary>
+    internal partial class AppBootstrapper
+    {
+        private static NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
+
+        /// <summary>
+        /// Runs on the UI thread, from the application's Startup event.
+        /// </summary>
+        public void Run()
+        {
+            logger.Log(LogLevel.Info, "AppBootstrapper:Run");
+            Execute.InitializeWithDispatcher();
+
+            // One instance of each shared class: the shell, the screens and the device manager all
+            // publish and subscribe on the same event aggregator and see the same printer list.
+            IEventAggregator eventAggregator = new EventAggregator();
+            IProductModelData productModelData = new ProductModelData();
+            IImageDownloader imageDownloader = new ImageDownloader(eventAggregator, new WebClientFactory(),
+                new ConfigManager(), productModelData, new WebRequestWrapper());
+            IDeviceManager deviceManager = new DeviceManager(eventAggregator, imageDownloader, productModelData);
+
+            ShowShell(CreateScreens(eventAggregator, deviceManager, imageDownloader, productModelData),
+                eventAggregator, deviceManager);
+        }
+
+        /// <summary>
+        /// The screens the shell looks up by DisplayName, one instance each (alphabetical order, one
+        /// per line). The shell itself is not one of them.
+        /// </summary>
+        internal static List<IScreen> CreateScreens(IEventAggregator eventAggregator, IDeviceManager deviceManager,
+            IImageDownloader imageDownloader, IProductModelData productModelData)
+        {
+            return new List<IScreen>
+            {
+                new NonAdminViewModel(),
+                new WelcomeViewModel(eventAggregator),
+            };
+        }
+
+        /// <summary>
+        /// Shows the shell with the screens as the main window (AppBootstrapper.Shell.cs).
+        /// </summary>
+        partial void ShowShell(List<IScreen> screens, IEventAggregator eventAggregator, IDeviceManager deviceManager);
+    }
+}
