@@ -37,6 +37,8 @@ namespace BrivoDor
       {
         // Handle further initialization after initialized
         this.Startup += (App_Startup);
+        // Runs after App_Startup, so the strings are loaded before the shell is built.
+        this.Startup += (sender, e) => new AppBootstrapper().Run();
         this.Exit += (App_Exit);
 
         // Taken from the UI culture when the app is built. On Windows 7, App_Startup may override

@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using BrivoDor.Common;
+using NLog;
 
 namespace BrivoDor.Model
 {
@@ -8,6 +12,8 @@ namespace BrivoDor.Model
     /// </summary>
     class XMLHandler
     {
+        private static NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
+
         /// <summary>
         /// Version published in an update file (path or URL): the text of its first Version
         /// element, empty when it has none.
@@ -26,6 +32,36 @@ namespace BrivoDor.Model
         public string GetLangId()
         {
             return GlobalMethodHandler.GetLangId().ToString();
+        }
+
+        /// <summary>
+        /// Reads the firmware-upgrade settings file (path or URL) into the lists of printers whose
+        /// firmware is upgraded by hand: the texts of its ProductFamily, ProductNumber and ProductID
+        /// elements. When the file cannot be read the lists stay empty.
+        /// </summary>
+        public void GetFWUpgradeList(string xmlPath)
+        {
+            GlobalDataHandler.manualFWUpgradeProductFamilyList = new List<string>();
+            GlobalDataHandler.manualFWUpgradeProductNumberList = new List<string>();
+            GlobalDataHandler.manualFWUpgradeProductIDList = new List<string>();
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.Load(xmlPath);
+                GlobalDataHandler.manualFWUpgradeProductFamilyList.AddRange(GetTexts(doc, "ProductFamily"));
+                GlobalDataHandler.manualFWUpgradeProductNumberList.AddRange(GetTexts(doc, "ProductNumber"));
+                GlobalDataHandler.manualFWUpgradeProductIDList.AddRange(GetTexts(doc, "ProductID"));
+            }
+            catch (Exception e)
+            {
+                logger.Log(LogLevel.Error, "XMLHandler:GetFWUpgradeList {0}: {1}", xmlPath, e.Message);
+            }
+        }
+
+        private static IEnumerable<string> GetTexts(XmlDocument doc, string elementName)
+        {
+            return doc.GetElementsByTagName(elementName).Cast<XmlNode>()
+                .Select(node => node.InnerText.Trim()).Where(text => text.Length > 0);
         }
     }
 }
