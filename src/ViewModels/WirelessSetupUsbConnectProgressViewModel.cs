@@ -8,7 +8,6 @@ using NLog;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using static BrivoDor.Model.DeviceSelection;
 
 namespace BrivoDor.ViewModels
 {

@@ -254,6 +254,17 @@ namespace BrivoDor.ViewModels
         }
 
         /// <summary>
+        /// Called by the view when the password box changes: the typed password becomes the
+        /// selected network's key, and Continue is enabled only while it fits the security type.
+        /// </summary>
+        public void PasswordChanged(PasswordBox passwordBox)
+        {
+            PasswordHelper.Password = passwordBox.Password;
+            _wirelessSetUpModel.SelectedNetworkDetails.NetworkKey = passwordBox.Password;
+            ContinueButtonEnabled = _wirelessSetUpModel.ValidatePassword();
+        }
+
+        /// <summary>
         /// Clears the shared password holder so a password typed here is not kept when going back
         /// to the network list.
         /// </summary>

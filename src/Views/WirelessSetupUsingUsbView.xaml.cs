@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace BrivoDor.Views
+{
+    /// <summary>
+    /// Interaction logic for WirelessSetupUsingUsbView.xaml
+    /// </summary>
+    public partial class WirelessSetupUsingUsbView : UserControl
+    {
+        public WirelessSetupUsingUsbView()
+        {
+            InitializeComponent();
+        }
+    }
+}
