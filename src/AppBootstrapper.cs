@@ -47,7 +47,27 @@ namespace BrivoDor
             return new List<IScreen>
             {
                 new NonAdminViewModel(),
+                new WPSGuidlinesViewModel(eventAggregator),
                 new WelcomeViewModel(eventAggregator),
+                new WirelessProtectedSetupViewModel(eventAggregator),
+                new WirelessSetupViewModel(deviceManager, eventAggregator),
+                new WirelessSetupConnectingComputerViewModel(eventAggregator),
+                new WirelessSetupConnectingComputerFailedViewModel(eventAggregator, deviceManager),
+                new WirelessSetupEthernetConnectedViewModel(eventAggregator),
+                new WirelessSetupGuidlinesViewModel(eventAggregator),
+                new WirelessSetupRetrievingIPAddressViewModel(eventAggregator),
+                new WirelessSetupSavingWifiSettingsViewModel(eventAggregator),
+                new WirelessSetupTestPrintViewModel(eventAggregator),
+                new WirelessSetupUSBUnsupportedOSViewModel(eventAggregator),
+                new WirelessSetupUnSupportedDeviceTypeViewModel(deviceManager, eventAggregator),
+                new WirelessSetupUsbConnectProgressViewModel(eventAggregator),
+                new WirelessSetupUsbDeviceConnectionFailedViewModel(deviceManager, eventAggregator),
+                new WirelessSetupUsbFailedViewModel(deviceManager, eventAggregator),
+                new WirelessSetupUsbPrinterAndPCDifferentNetworkViewModel(eventAggregator, deviceManager),
+                new WirelessSetupUsbSelectNetworkViewModel(deviceManager, eventAggregator),
+                new WirelessSetupUsbVerifyNetworkViewModel(eventAggregator),
+                new WirelessSetupUsingUsbViewModel(eventAggregator),
+                new WirelessSetupUsingUsbConnectedViewModel(deviceManager, eventAggregator),
             };
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BrivoDor.Common;
 using BrivoDor.Common.Contracts;
 using BrivoDor.Messages;
@@ -11,14 +12,12 @@ namespace BrivoDor.Tests
     public partial class StartTests
     {
         /// <summary>
-        /// The shell with the bootstrapper's screens, as the program builds it.
+        /// The shell with the first screens (the others have WPF-typed fields that Mono cannot load).
         /// </summary>
         private static ShellViewModel CreateShell(IEventAggregator eventAggregator)
         {
-            var productModelData = new ProductModelData();
-            var deviceManager = new DeviceManager(eventAggregator, null, productModelData);
-            return new ShellViewModel(AppBootstrapper.CreateScreens(eventAggregator, deviceManager, null, productModelData),
-                eventAggregator, deviceManager);
+            var screens = new List<IScreen> { new NonAdminViewModel(), new WelcomeViewModel(eventAggregator) };
+            return new ShellViewModel(screens, eventAggregator, new DeviceManager(eventAggregator, null, new ProductModelData()));
         }
 
         [Fact]
