@@ -1,0 +1,106 @@
+using System;
+using BrivoDor.Common;
+using BrivoDor.Model;
+using WebServer;
+using Xunit;
+
+namespace BrivoDor.Tests
+{
+    /// <summary>
+    /// Updating the program (J40) and the hidden test menu (J41). The update check runs as at start-up
+    /// (StartupCheckManager → CheckingForUpdatesModel). The download of the new program is not run:
+    /// when it completes, DownloadingUpdatesModel replaces the grandparent process's file and shuts
+    /// the WPF application down.
+    /// </summary>
+    [Collection("Static")]
+    public class UpdateTests
+    {
+        private static string Manifest(string version)
+        {
+            return "<HPPSdr><Version>" + version + "</Version></HPPSdr>";
+        }
+
+        private static string Newer()
+        {
+            var current = new Version(GlobalMethodHandler.GetFileVersionData());
+            return new Version(current.Major + 1, 0, 0, 0).ToString();
+        }
+
+        [Fact]
+        public void J40_NewerPublishedVersionIsOfferedAtStart()
+        {
+            string link = Constants.HPPSDR_UPDATE_LINK;
+            using (var server = new StaticFileServer())
+            {
+                server.Add("/hppsdr/HPPSdr.xml", Manifest(Newer()));
+                Constants.HPPSDR_UPDATE_LINK = server.BaseUrl + "hppsdr/HPPSdr.xml";
+                try
+                {
+                    Assert.True(new StartupCheckManager().IsUpdateAvailable());
+                }
+                finally
+                {
+                    Constants.HPPSDR_UPDATE_LINK = link;
+                }
+            }
+        }
+
+        [Fact]
+        public void J40_SameVersionOrNoVersionFile_NoUpdate()
+        {
+            string link = Constants.HPPSDR_UPDATE_LINK;
+            using (var server = new StaticFileServer())
+            {
+                server.Add("/hppsdr/HPPSdr.xml", Manifest(GlobalMethodHandler.GetFileVersionData()));
+                try
+                {
+                    Constants.HPPSDR_UPDATE_LINK = server.BaseUrl + "hppsdr/HPPSdr.xml";
+                    Assert.False(new StartupCheckManager().IsUpdateAvailable());
+                    // The version file cannot be downloaded.
+                    Constants.HPPSDR_UPDATE_LINK = server.BaseUrl + "hppsdr/missing.xml";
+                    Assert.False(new StartupCheckManager().IsUpdateAvailable());
+                }
+                finally
+                {
+                    Constants.HPPSDR_UPDATE_LINK = link;
+                }
+            }
+        }
+
+        [Fact]
+        public void J41_TestUpdateChecksTheTestLocation_StagingServerAndLocalFilesAreUsed()
+        {
+            string link = Constants.HPPSDR_UPDATE_LINK, testLink = Constants.HPPSDR_TEST_UPDATE_LINK, swls = Constants.SWLS_PRODUCTION_URL;
+            using (var server = new StaticFileServer())
+            {
+                server.Add("/hppsdr-test/HPPSdr.xml", Manifest(Newer()));
+                Constants.HPPSDR_TEST_UPDATE_LINK = server.BaseUrl + "hppsdr-test/HPPSdr.xml";
+                var menu = new SecretMenu();
+                try
+                {
+                    menu.OnSecretmenuTestupdate();
+                    Assert.True(GlobalDataHandler.bTestFtpXML);
+                    Assert.True(new StartupCheckManager().IsUpdateAvailable());
+                    Assert.Equal(new[] { "/hppsdr-test/HPPSdr.xml" }, server.Requests);
+
+                    menu.OnSecretmenuLocalPatching();
+                    Assert.Equal(Constants.HPPSDR_LOCAL_XML_PATH, Constants.HPPSDR_UPDATE_LINK);
+
+                    menu.OnSecretmenuUsestagingserver();
+                    Assert.StartsWith(Constants.SWLS_STAGING_URL + "&Pid=0x4D11", new SWLSQueryHelper().GetSWLSURL("4D11", "AB123A", ""));
+
+                    menu.OnSecretmenuTestOthers();
+                    Assert.True(GlobalDataHandler.bTestOthers);
+                }
+                finally
+                {
+                    Constants.HPPSDR_UPDATE_LINK = link;
+                    Constants.HPPSDR_TEST_UPDATE_LINK = testLink;
+                    Constants.SWLS_PRODUCTION_URL = swls;
+                    GlobalDataHandler.bTestFtpXML = false;
+                    GlobalDataHandler.bTestOthers = false;
+                }
+            }
+        }
+    }
+}
