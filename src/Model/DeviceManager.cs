@@ -314,6 +314,11 @@ namespace BrivoDor.Model
                     logger.Log(LogLevel.Info, "Wait Time in UpdateResult : {0}", waitTime);
                 }
 
+                foreach (IDevice device in deviceCollection)
+                {
+                    this._printersList.Add(new HPDevice(device));
+                }
+
                 var queueDevices = await Task.Run(async () => await DeviceInformation.FindAllAsync(
                     "System.Devices.ClassGuid:=\"{4d36e979-e325-11ce-bfc1-08002be10318}\" AND System.Devices.CompatibleIds:~~\"1284_CID_MS_IPP\" OR System.Devices.CompatibleIds:~~\"1284_CID_MS_MPS\"",
                     Constants.PSADeviceInformationProperties,

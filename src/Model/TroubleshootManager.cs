@@ -77,6 +77,7 @@ namespace BrivoDor.Model
         public void SaveToFile()
         {
             var builder = new StringBuilder();
+            _wirelessNwManager.PopulateWirelessSettings();
             IWirelessSettingsCollection nwSetting = GlobalDataHandler.networkSettingcollection;
             if (nwSetting != null)
             {

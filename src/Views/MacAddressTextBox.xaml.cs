@@ -62,6 +62,8 @@ namespace BrivoDor.Views
         private void txtbox_TextChanged(object sender, TextChangedEventArgs e)
         {
                 TextboxTextCheck(sender);            
+                // What the user types reaches Text (and a binding on it) as "xx:xx:xx:xx:xx:xx".
+                SetValue(TextProperty, string.Join(":", txtboxFirstPart.Text, txtboxSecondPart.Text, txtboxThirdPart.Text, txtboxFourthPart.Text, txtboxFifthPart.Text, txtboxSixthPart.Text));
         }
 
         /// <summary>

@@ -248,16 +248,35 @@ namespace HPDiagnosticCoreLib
     }
 
     /// <summary>
-    /// MAC-address filtering configured on a printer; the program uses no member of it.
+    /// MAC-address filtering of the router of the PC's network.
     /// </summary>
     public interface IMACFilteringInfo
     {
+        /// <summary>Gets whether the router lets in only the devices whose MAC address is on its list.</summary>
+        bool IsMACFilteringEnabled();
+        /// <summary>Adds a MAC address ("xx:xx:xx:xx:xx:xx") to the router's list of allowed devices.</summary>
+        void AddMACAddress(string macAddress);
     }
 
     /// <summary>
-    /// MAC-address filtering of a simulated printer.
+    /// MAC-address filtering of the simulated router (<see cref="Simulator.RouterMacFiltering"/>); an added
+    /// address is recorded in <see cref="Simulator.Actions"/>.
     /// </summary>
     public class MACFilteringInfoClass : IMACFilteringInfo
     {
+        public bool IsMACFilteringEnabled()
+        {
+            Simulator.Check(nameof(IsMACFilteringEnabled));
+            return Simulator.Network != null && Simulator.RouterMacFiltering;
+        }
+
+        public void AddMACAddress(string macAddress)
+        {
+            if (macAddress == null || !System.Text.RegularExpressions.Regex.IsMatch(macAddress, "^[0-9a-fA-F]{2}(:[0-9a-fA-F]{2}){5}$"))
+            {
+                throw new System.ArgumentException("AddMACAddress failed (87)");
+            }
+            Simulator.Act(null, nameof(AddMACAddress), macAddress);
+        }
     }
 }

@@ -37,6 +37,9 @@ namespace HPDiagnosticCoreLib
         /// <summary>Gets the Wi-Fi profiles saved on the PC.</summary>
         public static List<WirelessNetworkClass> WifiProfiles { get; } = new List<WirelessNetworkClass>();
 
+        /// <summary>Gets or sets whether the router of the PC's network filters devices by MAC address.</summary>
+        public static bool RouterMacFiltering { get; set; }
+
         /// <summary>Gets or sets whether the PC's print spooler runs.</summary>
         public static bool SpoolerRunning { get; set; } = true;
 
@@ -69,6 +72,7 @@ namespace HPDiagnosticCoreLib
                 WifiNetworks.Clear();
                 WifiProfiles.Clear();
                 SpoolerRunning = true;
+                RouterMacFiltering = false;
                 Actions.Clear();
                 failures.Clear();
             }
