@@ -12,38 +12,38 @@ using Xunit;
 
 namespace BrivoDor.Tests
 {
-    /// <summary>
-    /// Records the screens that view models ask the shell for.
-    /// </summary>
-    internal class Navigation : IHandle<ViewMessage>
-    {
-        private readonly BlockingCollection<ViewMessage> messages = new BlockingCollection<ViewMessage>();
-
-        public Navigation()
-        {
-            Events.Subscribe(this);
-        }
-
-        public EventAggregator Events { get; } = new EventAggregator();
-
-        public void Handle(ViewMessage message) => messages.Add(message);
-
-        public ViewMessage Next()
-        {
-            Assert.True(messages.TryTake(out ViewMessage message, 20000), "no next screen");
-            return message;
-        }
-
-        /// <summary>Tells a screen that its view has loaded, as the shell does.</summary>
-        public static void Load(Screen screen)
-        {
-            typeof(Screen).GetMethod("ViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { null });
-        }
-    }
-
     [Collection("Static")]
     public class FindPrinterTests : IDisposable
     {
+        /// <summary>
+        /// Records the screens that view models ask the shell for.
+        /// </summary>
+        internal class Navigation : IHandle<ViewMessage>
+        {
+            private readonly BlockingCollection<ViewMessage> messages = new BlockingCollection<ViewMessage>();
+
+            public Navigation()
+            {
+                Events.Subscribe(this);
+            }
+
+            public EventAggregator Events { get; } = new EventAggregator();
+
+            public void Handle(ViewMessage message) => messages.Add(message);
+
+            public ViewMessage Next()
+            {
+                Assert.True(messages.TryTake(out ViewMessage message, 20000), "no next screen");
+                return message;
+            }
+
+            /// <summary>Tells a screen that its view has loaded, as the shell does.</summary>
+            public static void Load(Screen screen)
+            {
+                typeof(Screen).GetMethod("ViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { null });
+            }
+        }
+
         public FindPrinterTests()
         {
             Simulator.Clear();
