@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using BrivoDor.Common;
 using BrivoDor.Messages;
 using BrivoDor.Model;
 using BrivoDor.ViewModels;
@@ -31,9 +32,10 @@ namespace BrivoDor.Tests
 
             public void Handle(ViewMessage message) => messages.Add(message);
 
-            public ViewMessage Next()
+            /// <summary>The next screen asked for, or null when none is asked for in time.</summary>
+            public ViewMessage Next(int timeout = 20000)
             {
-                Assert.True(messages.TryTake(out ViewMessage message, 20000), "no next screen");
+                messages.TryTake(out ViewMessage message, timeout);
                 return message;
             }
 
@@ -52,6 +54,12 @@ namespace BrivoDor.Tests
         public void Dispose()
         {
             Simulator.Clear();
+            CommandLine.Parse(new string[0]);
+        }
+
+        private static DeviceClass AddPrinter(string name, DeviceConnectionType connection, string serial)
+        {
+            return Simulator.Add(new DeviceClass { FriendlyName = name, ModelName = name, DeviceConnectionType = connection, SerialNumber = serial, HardwareID = "USBPRINT\\" + serial, IPAddress = "127.0.0." + serial.Substring(2) });
         }
 
         [Theory]
@@ -68,7 +76,7 @@ namespace BrivoDor.Tests
 
             Navigation.Load(search);
 
-            Assert.Equal("PrinterEnumeration", nav.Next().NextView);
+            Assert.Equal("PrinterEnumeration", nav.Next()?.NextView);
             Assert.Equal(listed, string.Join(",", devices.PrinterList.Select(p => p.FriendlyName)));
         }
 
@@ -88,6 +96,49 @@ namespace BrivoDor.Tests
             await devices.FindPrinters(new Progress<int>());
             Assert.Null(devices.GetSelectedDevice);
             Assert.Null(devices.GetSelectedHPDevice);
+        }
+    
+        [Fact]
+        public async Task ListPreselectsTheFirstPrinterAndNextHandsOnTheChosenOne()
+        {
+            Simulator.Network = new NetworkSettingsClass();
+            AddPrinter("Jet Usb", DeviceConnectionType.USB, "SN1");
+            DeviceClass printer = AddPrinter("Jet Net", DeviceConnectionType.NW, "SN2");
+            var nav = new Navigation();
+            var devices = new DeviceManager(nav.Events, null, null);
+            await devices.FindPrinters(new Progress<int>());
+            var list = new PrinterEnumerationViewModel(devices, nav.Events);
+
+            Navigation.Load(list);
+            Assert.Equal("Jet Usb", list.SelectedDevice.FriendlyName);
+            list.SelectedDevice = list.PrinterCollection.Last();
+            list.NextCommand.Execute(null);
+
+            ViewMessage next = nav.Next();
+            Assert.Equal("DeviceCommunication", next?.NextView);
+            Assert.Same(printer, ((HPDevice)next.context).Device);
+        }
+
+        [Theory]
+        [InlineData("-deviceId sn2:NW", "Jet Net")]
+        [InlineData("-deviceId SN2:usb", null)]
+        [InlineData("-friendlyName JET USB", "Jet Usb")]
+        [InlineData("-hardwareID usbprint\\sn1", "Jet Usb")]
+        [InlineData("-hardwareID usbprint\\sn2", null)]
+        [InlineData("-IPAdress 127.0.0.2", "Jet Net")]
+        public async Task PrinterNamedOnTheCommandLineIsTakenWithoutAsking(string options, string taken)
+        {
+            AddPrinter("Jet Usb", DeviceConnectionType.USB, "SN1");
+            AddPrinter("Jet Net", DeviceConnectionType.NW, "SN2");
+            CommandLine.Parse(("-bLaunchFromKarnak " + options).Split(new[] { ' ' }, 3));
+            var nav = new Navigation();
+            var devices = new DeviceManager(nav.Events, null, null);
+            await devices.FindPrinters(new Progress<int>());
+
+            Navigation.Load(new PrinterEnumerationViewModel(devices, nav.Events));
+
+            ViewMessage next = nav.Next(0);
+            Assert.Equal(taken, (next?.context as HPDevice)?.FriendlyName);
         }
     }
 }
