@@ -1008,8 +1008,8 @@ namespace BrivoDor.Common
                 startInfo.CreateNoWindow = true;
                 startInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
-                startInfo.Arguments = "/create /tn \"" + RemoveQuotes(strTaskName) + "\" /tr \"" + csRunPath
-                                         + "\"\" /sc ONLOGON /RL HIGHEST\"";
+                startInfo.Arguments = "/create /tn \"" + RemoveQuotes(strTaskName) + "\" /tr \"\\\"" + csRunPath
+                                         + "\\\"\" /sc ONLOGON /RL HIGHEST";
                 startInfo.RedirectStandardOutput = true;
                 startInfo.RedirectStandardError = true;
 

@@ -30,7 +30,7 @@ namespace BrivoDor.Model
         /// <summary>
         /// One item per cartridge, in the order the printer reports them; filled by GetInkInfo.
         /// </summary>
-        public ObservableCollection<InkRectItem> InkRectItems { get; private set; } = new ObservableCollection<InkRectItem>();
+        public ObservableCollection<InkRectItem> InkRectItems { get; private set; }
 
         /// <summary>
         /// Reads the cartridges of the selected printer into InkRectItems.
