@@ -46,6 +46,8 @@ namespace BrivoDor
         {
             return new List<IScreen>
             {
+                new FixPrintingProgressViewModel(deviceManager, eventAggregator),
+                new FixPrintingViewModel(eventAggregator, deviceManager),
                 new NonAdminViewModel(),
                 new WPSGuidlinesViewModel(eventAggregator),
                 new WelcomeViewModel(eventAggregator),
