@@ -50,6 +50,8 @@ namespace BrivoDor
                 new ConnectNetworkWiredViewModel(deviceManager, eventAggregator),
                 new ConnectNetworkWirelessViewModel(deviceManager, eventAggregator),
                 new ConnectUsbViewModel(deviceManager, eventAggregator),
+                new FixPrintingProgressViewModel(deviceManager, eventAggregator),
+                new FixPrintingViewModel(eventAggregator, deviceManager),
                 new FrontPanelDeviceDetectionViewModel(eventAggregator),
                 new FrontPanelDeviceNotFoundViewModel(deviceManager, eventAggregator),
                 new FrontPanelDeviceTroubleshootingViewModel(deviceManager, eventAggregator),
