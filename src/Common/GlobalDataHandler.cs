@@ -308,9 +308,10 @@ namespace BrivoDor.Common
         #region Patches
 
         /// <summary>
-        /// Path of the patch list file.
+        /// Path of the patch list file: PSDRPatchInstaller.xml beside the program.
         /// </summary>
-        public static string patchFilePath { get; set; }
+        public static string patchFilePath { get; set; } = System.IO.Path.Combine(
+            System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "PSDRPatchInstaller.xml");
 
         /// <summary>
         /// Ids of the patches supported on this system.

@@ -1034,7 +1034,7 @@ namespace BrivoDor.Common
             {
                 using (WebClient client = new WebClient())
                 {
-                    using (client.OpenRead("http://www.vendor.example/"))
+                    using (client.OpenRead(Constants.CONNECTION_TEST_URL))
                     {
                         logger.Log(LogLevel.Info, "Connected to internet");
                         return true;
@@ -1583,7 +1583,7 @@ namespace BrivoDor.Common
 
             try
             {
-                string csStringCommand = Constants.DOUBLE_QUOTES + "ms-windows-store:PDP?PFN=STORE_PACKAGE_FAMILY_NAME" + Constants.DOUBLE_QUOTES;
+                string csStringCommand = Constants.DOUBLE_QUOTES + "ms-windows-store:PDP?PFN=" + Constants.HPSmartPackageFamilyName + Constants.DOUBLE_QUOTES;
 
                 if (printDigCore == null)
                 {

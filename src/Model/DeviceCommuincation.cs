@@ -401,6 +401,9 @@ namespace BrivoDor.Model
                 PatchManager objPatchManager = new PatchManager();
                 List<PatchInstaller> patchDetails = new List<PatchInstaller>();
                 DeviceDetails deviceInfo = SelectedDeviceManager.Instance.GetSelectedDeviceDetails();
+                // The system filter (OS, language, tool version) of the catalog fills
+                // GlobalDataHandler.supportedPatchList, which the device filter below starts from.
+                objPatchManager.GetSystemSupportedPatches(GlobalDataHandler.patchFilePath);
                 objPatchManager.GetDeviceSupportedPatches(deviceInfo, GlobalDataHandler.patchFilePath,
                     GlobalDataHandler.supportedPatchList, ref patchDetails);
                 GlobalDataHandler.printSupportedPatches = objPatchManager.GetPatchesByType(patchDetails, "Print");
@@ -1383,7 +1386,8 @@ namespace BrivoDor.Model
                     //Download PSDrSoftwareFix.xml file 
                     using (var webclient = new WebClient())
                     {
-                        webclient.DownloadFileAsync(uri, filelocation);
+                        // The handler is attached before the download starts, so a download that
+                        // ends at once still completes the wait below.
                         webclient.DownloadFileCompleted += new AsyncCompletedEventHandler(
                          delegate (object sender, AsyncCompletedEventArgs args)
                          {
@@ -1402,6 +1406,7 @@ namespace BrivoDor.Model
                                  _downloadCompleted = true;
                              }
                          });
+                        webclient.DownloadFileAsync(uri, filelocation);
 
                         // This polls once a second until the completion handler sets the flag.
                         // Success is set only when the download reported no error.

@@ -2008,6 +2008,7 @@ namespace BrivoDor.Model
         CancellationTokenSource _cancelTokenSource;
         CancellationToken _cancelToken;
         bool _hpUpdateCompleted = false;
+        bool _hpUpdateDownloaded = false;
 
         WebClient _webClient;
 
@@ -2018,6 +2019,7 @@ namespace BrivoDor.Model
             try
             {
                 _hpUpdateCompleted = false;
+                _hpUpdateDownloaded = false;
                 _cancelTokenSource = cancelToken;
                 _downloadProgress = progress;
 
@@ -2041,7 +2043,7 @@ namespace BrivoDor.Model
                         await Task.Delay(100);
                         _cancelTokenSource.Token.ThrowIfCancellationRequested();
                     }
-                    retStatus = DownloadStatus.DOWNLOADSTATUS_SUCCEEDED;
+                    retStatus = _hpUpdateDownloaded ? DownloadStatus.DOWNLOADSTATUS_SUCCEEDED : DownloadStatus.DOWNLOADSTATUS_FAILED;
                 }
                 else
                 {
@@ -2116,6 +2118,7 @@ namespace BrivoDor.Model
 
         private void Completed(object sender, AsyncCompletedEventArgs e)
         {
+            _hpUpdateDownloaded = !e.Cancelled && e.Error == null;
             _hpUpdateCompleted = true;
             if (e.Cancelled || e.Error != null)
             {
