@@ -53,6 +53,7 @@ namespace BrivoDor.Tests
         private readonly StaticFileServer server = new StaticFileServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"));
         private readonly string connectionTestUrl = Constants.CONNECTION_TEST_URL;
         private readonly string fixLink = Constants.HPPSDR_FIX_LINK;
+        private readonly string patchFile = GlobalDataHandler.patchFilePath;
 
         public DeviceCommunicationTests()
         {
@@ -68,6 +69,7 @@ namespace BrivoDor.Tests
             server.Dispose();
             Constants.CONNECTION_TEST_URL = connectionTestUrl;
             Constants.HPPSDR_FIX_LINK = fixLink;
+            GlobalDataHandler.patchFilePath = patchFile;
             GlobalDataHandler.manualFWUpgradeProductIDList = null;
             GlobalDataHandler.LocalContext.Clear();
         }
@@ -99,18 +101,21 @@ namespace BrivoDor.Tests
         }
 
         [Fact]
-        public void InstalledPrinterWithFullSoftwareGoesToTheFixOptions()
+        public void InstalledPrinterWithFullSoftwareGetsItsPatchesAndGoesToTheFixOptions()
         {
             DeviceClass printer = Printer();
             printer.SolutionType = SoftwareAvailability.SWA_FUL;
             printer.Services.DeviceGen2 = true;
             var nav = new Navigation();
+            GlobalDataHandler.patchFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "PSDRPatchInstaller.xml");
 
             Communicate(nav, printer);
 
             Assert.Equal("FindAndFixOption", nav.Next());
             Assert.True(GlobalDataHandler.IsdevicecommunicationSuccess);
             Assert.Same(printer.Services, ((SelectedDeviceManager)SelectedDeviceManager.Instance).PrinterService);
+            Assert.Equal("SpoolerPatch", GlobalDataHandler.printSupportedPatches.Single().m_sPatchId);
+            Assert.Empty(GlobalDataHandler.scanSupportedPatches);
         }
 
         [Theory]
