@@ -51,6 +51,8 @@ namespace BrivoDor
                 new DownloadSoftwareViewModel(deviceManager, eventAggregator),
                 new FindAndFixInstallPrinterViewModel(eventAggregator),
                 new FindAndFixOptionViewModel(deviceManager, eventAggregator),
+                new FixPrintingProgressViewModel(deviceManager, eventAggregator),
+                new FixPrintingViewModel(eventAggregator, deviceManager),
                 new NonAdminViewModel(),
                 new RestoreFactoryDefaultsViewModel(deviceManager, eventAggregator),
                 new SoftwareOptionsViewModel(eventAggregator),
