@@ -207,6 +207,7 @@ namespace BrivoDor.Common
         public static string HP_VIRTUAL_AGENT = "https://virtualagent.vendor.example";
         public static string HP_INSTATNT_INK_SUBSCRIBE = "https://ink.vendor.example/B6bJG";
         public static string HP_FW_UPDATE_MARKETING_INFO_PAGE = "https://support.vendor.example/document/c02919168";
+        public static string HP_SURE_SUPPLY_URL = "https://www.vendor.example/go/suresupply";
         public static string REGISTRY_SOFTWARE_UPDATE_64 = @"SOFTWARE\Wow6432Node\Velvito-Calmelix\IXVEVO Software Update";
         public static string REGISTRY_SOFTWARE_UPDATE = @"SOFTWARE\Velvito-Calmelix\IXVEVO Software Update";
         public static string REGISTRY_VAR_RUN = "Run";

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using BrivoDor.Common;
 
@@ -26,6 +27,23 @@ namespace BrivoDor.Model
         public string GetLangId()
         {
             return GlobalMethodHandler.GetLangId().ToString();
+        }
+
+        /// <summary>
+        /// Language code of a language id (LCID), in the form the vendor's web pages use: the two-letter
+        /// code ("en", "de"), and for Chinese the script ("zh-hans", "zh-hant").
+        /// </summary>
+        public string GetLangCode(int lcid)
+        {
+            CultureInfo culture = new CultureInfo(lcid);
+            string language = culture.TwoLetterISOLanguageName;
+            if (language == "zh")
+            {
+                string name = culture.Name.ToLowerInvariant();
+                bool traditional = name.Contains("hant") || name.EndsWith("-tw") || name.EndsWith("-hk") || name.EndsWith("-mo");
+                return traditional ? "zh-hant" : "zh-hans";
+            }
+            return language;
         }
     }
 }
