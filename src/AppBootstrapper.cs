@@ -46,11 +46,23 @@ namespace BrivoDor
         {
             return new List<IScreen>
             {
+                new ConnectDeviceViewModel(eventAggregator),
+                new ConnectNetworkWiredViewModel(deviceManager, eventAggregator),
+                new ConnectNetworkWirelessViewModel(deviceManager, eventAggregator),
+                new ConnectUsbViewModel(deviceManager, eventAggregator),
                 new FixPrintingProgressViewModel(deviceManager, eventAggregator),
                 new FixPrintingViewModel(eventAggregator, deviceManager),
+                new FrontPanelDeviceDetectionViewModel(eventAggregator),
+                new FrontPanelDeviceNotFoundViewModel(deviceManager, eventAggregator),
+                new FrontPanelDeviceTroubleshootingViewModel(deviceManager, eventAggregator),
+                new MacFilteringViewModel(deviceManager, eventAggregator),
                 new NonAdminViewModel(),
+                new PrinterEnumerationViewModel(deviceManager, eventAggregator),
+                new RouterTroubleshootingViewModel(eventAggregator),
+                new SearchProgressViewModel(deviceManager),
                 new WPSGuidlinesViewModel(eventAggregator),
                 new WelcomeViewModel(eventAggregator),
+                new WirelessPracticesViewModel(eventAggregator),
                 new WirelessProtectedSetupViewModel(eventAggregator),
                 new WirelessSetupViewModel(deviceManager, eventAggregator),
                 new WirelessSetupConnectingComputerViewModel(eventAggregator),
@@ -70,6 +82,7 @@ namespace BrivoDor
                 new WirelessSetupUsbVerifyNetworkViewModel(eventAggregator),
                 new WirelessSetupUsingUsbViewModel(eventAggregator),
                 new WirelessSetupUsingUsbConnectedViewModel(deviceManager, eventAggregator),
+                new WirelessTestReportViewModel(eventAggregator),
             };
         }
 
