@@ -52,6 +52,8 @@ namespace BrivoDor
                 new ConnectUsbViewModel(deviceManager, eventAggregator),
                 new FixPrintingProgressViewModel(deviceManager, eventAggregator),
                 new FixPrintingViewModel(eventAggregator, deviceManager),
+                new FixScanningProgressViewModel(deviceManager, eventAggregator),
+                new FixScanningViewModel(eventAggregator, deviceManager),
                 new FrontPanelDeviceDetectionViewModel(eventAggregator),
                 new FrontPanelDeviceNotFoundViewModel(deviceManager, eventAggregator),
                 new FrontPanelDeviceTroubleshootingViewModel(deviceManager, eventAggregator),
