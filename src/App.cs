@@ -37,8 +37,19 @@ namespace BrivoDor
       {
         // Handle further initialization after initialized
         this.Startup += (App_Startup);
-        // Runs after App_Startup, so the strings are loaded before the shell is built.
-        this.Startup += (sender, e) => new AppBootstrapper().Run();
+        // Runs after App_Startup, so the strings are loaded before the shell is built. On the first
+        // run (no data consent stored yet) the consent window comes instead; its choice restarts the program.
+        this.Startup += (sender, e) =>
+        {
+          if (_appStarted)
+          {
+            new AppBootstrapper().Run();
+          }
+          else
+          {
+            new Caliburn.Micro.WindowManager().ShowWindow(new ViewModels.UserOptInViewModel());
+          }
+        };
         this.Exit += (App_Exit);
 
         // Taken from the UI culture when the app is built. On Windows 7, App_Startup may override

@@ -89,7 +89,8 @@ namespace BrivoDor.ViewModels
                     // int.Parse throws on a non-numeric langId. The catch then logs it, and the
                     // consent text is never loaded.
                     LocalizationSupportHelper.SetLanguageResourceDictionary(int.Parse(Common.CommandLine.langId));
-                    Application.Current.MainWindow.UpdateLayout();
+                    // On the first run this window comes before any other, so there is no main window yet.
+                    Application.Current.MainWindow?.UpdateLayout();
                 }
                 else
                 {
