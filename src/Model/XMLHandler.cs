@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using BrivoDor.Common;
@@ -62,6 +63,23 @@ namespace BrivoDor.Model
         {
             return doc.GetElementsByTagName(elementName).Cast<XmlNode>()
                 .Select(node => node.InnerText.Trim()).Where(text => text.Length > 0);
+        }
+
+        /// <summary>
+        /// Language code of a language id (LCID), in the form the vendor's web pages use: the two-letter
+        /// code ("en", "de"), and for Chinese the script ("zh-hans", "zh-hant").
+        /// </summary>
+        public string GetLangCode(int lcid)
+        {
+            CultureInfo culture = new CultureInfo(lcid);
+            string language = culture.TwoLetterISOLanguageName;
+            if (language == "zh")
+            {
+                string name = culture.Name.ToLowerInvariant();
+                bool traditional = name.Contains("hant") || name.EndsWith("-tw") || name.EndsWith("-hk") || name.EndsWith("-mo");
+                return traditional ? "zh-hant" : "zh-hans";
+            }
+            return language;
         }
     }
 }

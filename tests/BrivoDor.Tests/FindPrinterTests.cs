@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using BrivoDor.Common;
+using BrivoDor.Messages;
+using BrivoDor.Model;
+using BrivoDor.ViewModels;
+using Caliburn.Micro;
+using HPDiagnosticCoreLib;
+using Xunit;
+
+namespace BrivoDor.Tests
+{
+    [Collection("Static")]
+    public class FindPrinterTests : IDisposable
+    {
+        /// <summary>
+        /// Records the screens that view models ask the shell for.
+        /// </summary>
+        internal class Navigation : IHandle<ViewMessage>
+        {
+            private readonly BlockingCollection<ViewMessage> messages = new BlockingCollection<ViewMessage>();
+
+            public Navigation()
+            {
+                Events.Subscribe(this);
+            }
+
+            public EventAggregator Events { get; } = new EventAggregator();
+
+            public void Handle(ViewMessage message) => messages.Add(message);
+
+            /// <summary>The next screen asked for, or null when none is asked for in time.</summary>
+            public ViewMessage Next(int timeout = 20000)
+            {
+                messages.TryTake(out ViewMessage message, timeout);
+                return message;
+            }
+
+            /// <summary>Tells a screen that its view has loaded, as the shell does.</summary>
+            public static void Load(Screen screen)
+            {
+                typeof(Screen).GetMethod("ViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { null });
+            }
+        }
+
+        public FindPrinterTests()
+        {
+            Simulator.Clear();
+        }
+
+        public void Dispose()
+        {
+            Simulator.Clear();
+            CommandLine.Parse(new string[0]);
+        }
+
+        private static DeviceClass AddPrinter(string name, DeviceConnectionType connection, string serial)
+        {
+            return Simulator.Add(new DeviceClass { FriendlyName = name, ModelName = name, DeviceConnectionType = connection, SerialNumber = serial, HardwareID = "USBPRINT\\" + serial, IPAddress = "127.0.0." + serial.Substring(2) });
+        }
+
+        [Theory]
+        [InlineData(false, "Jet Usb,Jet Net")]
+        [InlineData(true, "Jet Net")]
+        public void SearchListsTheFoundPrintersThenShowsTheList(bool arpScan, string listed)
+        {
+            Simulator.Add(new DeviceClass { FriendlyName = "Jet Usb", DeviceConnectionType = DeviceConnectionType.USB });
+            Simulator.Add(new DeviceClass { FriendlyName = "Jet Net", DeviceConnectionType = DeviceConnectionType.Network });
+            var nav = new Navigation();
+            var devices = new DeviceManager(nav.Events, null, null);
+            var search = new SearchProgressViewModel(devices);
+            devices.IsARPScan = arpScan;
+
+            Navigation.Load(search);
+
+            Assert.Equal("PrinterEnumeration", nav.Next()?.NextView);
+            Assert.Equal(listed, string.Join(",", devices.PrinterList.Select(p => p.FriendlyName)));
+        }
+
+        [Fact]
+        public async Task NewSearchKeepsTheSelectedPrinterOnlyWhileItIsFound()
+        {
+            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Jet Net" });
+            var devices = new DeviceManager(new EventAggregator(), null, null);
+            await devices.FindPrinters(new Progress<int>());
+            devices.SetSelectedDevice(devices.PrinterList.Single());
+
+            await devices.FindPrinters(new Progress<int>());
+            Assert.Same(printer, devices.GetSelectedDevice);
+            Assert.Same(devices.PrinterList.Single(), devices.GetSelectedHPDevice);
+
+            Simulator.Printers.Clear();
+            await devices.FindPrinters(new Progress<int>());
+            Assert.Null(devices.GetSelectedDevice);
+            Assert.Null(devices.GetSelectedHPDevice);
+        }
+    
+        [Fact]
+        public async Task ListPreselectsTheFirstPrinterAndNextHandsOnTheChosenOne()
+        {
+            Simulator.Network = new NetworkSettingsClass();
+            AddPrinter("Jet Usb", DeviceConnectionType.USB, "SN1");
+            DeviceClass printer = AddPrinter("Jet Net", DeviceConnectionType.NW, "SN2");
+            var nav = new Navigation();
+            var devices = new DeviceManager(nav.Events, null, null);
+            await devices.FindPrinters(new Progress<int>());
+            var list = new PrinterEnumerationViewModel(devices, nav.Events);
+
+            Navigation.Load(list);
+            Assert.Equal("Jet Usb", list.SelectedDevice.FriendlyName);
+            list.SelectedDevice = list.PrinterCollection.Last();
+            list.NextCommand.Execute(null);
+
+            ViewMessage next = nav.Next();
+            Assert.Equal("DeviceCommunication", next?.NextView);
+            Assert.Same(printer, ((HPDevice)next.context).Device);
+        }
+
+        [Theory]
+        [InlineData("-deviceId sn2:NW", "Jet Net")]
+        [InlineData("-deviceId SN2:usb", null)]
+        [InlineData("-friendlyName JET USB", "Jet Usb")]
+        [InlineData("-hardwareID usbprint\\sn1", "Jet Usb")]
+        [InlineData("-hardwareID usbprint\\sn2", null)]
+        [InlineData("-IPAdress 127.0.0.2", "Jet Net")]
+        public async Task PrinterNamedOnTheCommandLineIsTakenWithoutAsking(string options, string taken)
+        {
+            AddPrinter("Jet Usb", DeviceConnectionType.USB, "SN1");
+            AddPrinter("Jet Net", DeviceConnectionType.NW, "SN2");
+            CommandLine.Parse(("-bLaunchFromKarnak " + options).Split(new[] { ' ' }, 3));
+            var nav = new Navigation();
+            var devices = new DeviceManager(nav.Events, null, null);
+            await devices.FindPrinters(new Progress<int>());
+
+            Navigation.Load(new PrinterEnumerationViewModel(devices, nav.Events));
+
+            ViewMessage next = nav.Next(0);
+            Assert.Equal(taken, (next?.context as HPDevice)?.FriendlyName);
+        }
+    }
+}
