@@ -61,7 +61,7 @@ namespace BrivoDor.Common
                 _surveyAnswers.Clear();
             }
             logger.Log(LogLevel.Info, "WebgenDataManager: posting {0} survey answers", answers.Count);
-            await DataUploader.Instance.TrackSurvey("cscr", "psdr", "survey", Constants.PSDr_ver_1_0, answers);
+            await DataUploader.Instance.TrackSurvey(PSDr.DataCatagories.CSCR, PSDr.Labels.PSDr, "survey", Constants.PSDr_ver_1_0, answers);
         }
     }
 }
