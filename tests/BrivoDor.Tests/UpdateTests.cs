@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using BrivoDor.Common;
+using BrivoDor.Messages;
 using BrivoDor.Model;
+using BrivoDor.ViewModels;
+using Caliburn.Micro;
 using WebServer;
 using Xunit;
 
@@ -65,6 +69,23 @@ namespace BrivoDor.Tests
                     Constants.HPPSDR_UPDATE_LINK = link;
                 }
             }
+        }
+
+        [Fact]
+        public void J41_ShortcutClickShowsTheTestMenuOnlyOnThePrinterList()
+        {
+            var events = new EventAggregator();
+            var deviceManager = new DeviceManager(events, null, new ProductModelData());
+            var screens = new List<IScreen> { new WelcomeViewModel(events), new PrinterEnumerationViewModel(deviceManager, events) };
+            var shell = new ShellViewModel(screens, events, deviceManager);
+
+            events.PublishOnUIThread(new ViewMessage { NextView = "Welcome" });
+            shell.ShortcutMenu.Execute(null);
+            Assert.False(shell.IsShotcutEnable);
+
+            events.PublishOnUIThread(new ViewMessage { NextView = "PrinterEnumeration" });
+            shell.ShortcutMenu.Execute(null);
+            Assert.True(shell.IsShotcutEnable);
         }
 
         [Fact]
