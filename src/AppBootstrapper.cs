@@ -13,7 +13,7 @@ namespace BrivoDor
     /// Starts the user interface once App_Startup has loaded the strings: creates the shared classes
     /// and every screen once, then shows the shell as the main window.
     /// </summary>
-    internal partial class AppBootstrapper
+    internal class AppBootstrapper
     {
         private static NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
 
@@ -33,8 +33,10 @@ namespace BrivoDor
                 new ConfigManager(), productModelData, new WebRequestWrapper());
             IDeviceManager deviceManager = new DeviceManager(eventAggregator, imageDownloader, productModelData);
 
-            ShowShell(CreateScreens(eventAggregator, deviceManager, imageDownloader, productModelData),
-                eventAggregator, deviceManager);
+            // The window manager locates Views/ShellView, binds it with the shell as DataContext,
+            // activates the shell (its OnInitialize chooses the first screen) and makes it the main window.
+            new WindowManager().ShowWindow(new ShellViewModel(
+                CreateScreens(eventAggregator, deviceManager, imageDownloader, productModelData), eventAggregator, deviceManager));
         }
 
         /// <summary>
@@ -97,10 +99,5 @@ namespace BrivoDor
                 new WirelessTestReportViewModel(eventAggregator),
             };
         }
-
-        /// <summary>
-        /// Shows the shell with the screens as the main window (AppBootstrapper.Shell.cs).
-        /// </summary>
-        partial void ShowShell(List<IScreen> screens, IEventAggregator eventAggregator, IDeviceManager deviceManager);
     }
 }
