@@ -36,7 +36,7 @@ namespace BrivoDor.Tests
             {
                 Simulator.Fail("IsMACFilteringEnabled", 5);
             }
-            var nav = new FindPrinterTests.Navigation();
+            var nav = new Navigation();
 
             new ConnectDeviceViewModel(nav.Events).NetworkWirelessCommand.Execute(null);
 
@@ -48,7 +48,7 @@ namespace BrivoDor.Tests
         {
             GlobalDataHandler.LanguageCode = "fr";
             SelectedDeviceManager.Instance.SelectedDevice = new DeviceClass { DeviceType = DeviceType.LASERJET };
-            var nav = new FindPrinterTests.Navigation();
+            var nav = new Navigation();
 
             string link = new ConnectNetworkWiredViewModel(new DeviceManager(nav.Events, null, null), nav.Events).HubLinkForNotConnected;
 
@@ -74,7 +74,7 @@ namespace BrivoDor.Tests
         public void FrontPanelPrinterIsFoundByItsAddress(string address, string screen)
         {
             DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Jet Net", DeviceConnectionType = DeviceConnectionType.NW, IPAddress = "127.0.0.1" });
-            var nav = new FindPrinterTests.Navigation();
+            var nav = new Navigation();
             var troubleshooting = new FrontPanelDeviceTroubleshootingViewModel(new DeviceManager(nav.Events, null, null), nav.Events);
             ((IActivate)troubleshooting).Activate();
             troubleshooting.DeviceIPAddress = address;

@@ -1,15 +1,12 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using BrivoDor.Common;
-using BrivoDor.Messages;
 using BrivoDor.Model;
 using BrivoDor.Model.Helper;
 using BrivoDor.ViewModels;
-using Caliburn.Micro;
 using HPDiagnosticCoreLib;
 using Microsoft.Win32;
 using WebServer;
@@ -24,32 +21,6 @@ namespace BrivoDor.Tests
     [Collection("Static")]
     public class DeviceCommunicationTests : IDisposable
     {
-        /// <summary>
-        /// Records the screens that view models ask the shell for.
-        /// </summary>
-        internal class Navigation : IHandle<ViewMessage>
-        {
-            private readonly BlockingCollection<ViewMessage> messages = new BlockingCollection<ViewMessage>();
-
-            public Navigation()
-            {
-                Events.Subscribe(this);
-                Devices = new DeviceManager(Events, null, null);
-            }
-
-            public EventAggregator Events { get; } = new EventAggregator();
-
-            public DeviceManager Devices { get; }
-
-            public void Handle(ViewMessage message) => messages.Add(message);
-
-            public string Next()
-            {
-                Assert.True(messages.TryTake(out ViewMessage message, 30000), "no next screen");
-                return message.NextView;
-            }
-        }
-
         private readonly StaticFileServer server = new StaticFileServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"));
         private readonly string connectionTestUrl = Constants.CONNECTION_TEST_URL;
         private readonly string fixLink = Constants.HPPSDR_FIX_LINK;
@@ -111,7 +82,7 @@ namespace BrivoDor.Tests
 
             Communicate(nav, printer);
 
-            Assert.Equal("FindAndFixOption", nav.Next());
+            Assert.Equal("FindAndFixOption", nav.Next()?.NextView);
             Assert.True(GlobalDataHandler.IsdevicecommunicationSuccess);
             Assert.Same(printer.Services, ((SelectedDeviceManager)SelectedDeviceManager.Instance).PrinterService);
             Assert.Equal("SpoolerPatch", GlobalDataHandler.printSupportedPatches.Single().m_sPatchId);
@@ -131,7 +102,7 @@ namespace BrivoDor.Tests
 
             Communicate(nav, printer);
 
-            Assert.Equal(next, nav.Next());
+            Assert.Equal(next, nav.Next()?.NextView);
             Assert.Equal(software == SoftwareAvailability.SWA_UWD, GlobalDataHandler.IsDownloadFullSoftware);
         }
         [Theory]
@@ -144,7 +115,7 @@ namespace BrivoDor.Tests
 
             (retry ? screen.RetryCommand : screen.ConnectCommand).Execute(null);
 
-            Assert.Equal(next, nav.Next());
+            Assert.Equal(next, nav.Next()?.NextView);
             Assert.Equal(retry, nav.Devices.IsARPScan);
         }
 
@@ -203,7 +174,7 @@ namespace BrivoDor.Tests
 
             screen.NoCommand.Execute(null);
 
-            Assert.Equal("FindAndFixOption", nav.Next());
+            Assert.Equal("FindAndFixOption", nav.Next()?.NextView);
             Assert.DoesNotContain(printer.Actions, action => action.StartsWith("InokeDeviceReset"));
         }
 

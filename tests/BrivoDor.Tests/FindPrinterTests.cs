@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Concurrent;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using BrivoDor.Common;
 using BrivoDor.Messages;
@@ -16,36 +14,6 @@ namespace BrivoDor.Tests
     [Collection("Static")]
     public class FindPrinterTests : IDisposable
     {
-        /// <summary>
-        /// Records the screens that view models ask the shell for.
-        /// </summary>
-        internal class Navigation : IHandle<ViewMessage>
-        {
-            private readonly BlockingCollection<ViewMessage> messages = new BlockingCollection<ViewMessage>();
-
-            public Navigation()
-            {
-                Events.Subscribe(this);
-            }
-
-            public EventAggregator Events { get; } = new EventAggregator();
-
-            public void Handle(ViewMessage message) => messages.Add(message);
-
-            /// <summary>The next screen asked for, or null when none is asked for in time.</summary>
-            public ViewMessage Next(int timeout = 20000)
-            {
-                messages.TryTake(out ViewMessage message, timeout);
-                return message;
-            }
-
-            /// <summary>Tells a screen that its view has loaded, as the shell does.</summary>
-            public static void Load(Screen screen)
-            {
-                typeof(Screen).GetMethod("ViewLoaded", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { null });
-            }
-        }
-
         public FindPrinterTests()
         {
             Simulator.Clear();

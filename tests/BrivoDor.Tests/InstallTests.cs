@@ -11,7 +11,6 @@ using Caliburn.Micro;
 using HPDiagnosticCoreLib;
 using WebServer;
 using Xunit;
-using Navigation = BrivoDor.Tests.DeviceCommunicationTests.Navigation;
 
 namespace BrivoDor.Tests
 {
@@ -50,7 +49,7 @@ namespace BrivoDor.Tests
 
             screen.InstallPrinterCommand.Execute(null);
 
-            Assert.Equal("DownloadSoftware", nav.Next());
+            Assert.Equal("DownloadSoftware", nav.Next()?.NextView);
         }
 
         /// <summary>Tells a screen that its view has loaded, as the shell does.</summary>
@@ -78,8 +77,8 @@ namespace BrivoDor.Tests
             screen.SkipInstallCommand.Execute(null);
             screen.BackButtonCommand.Execute(null);
 
-            Assert.Equal(skipTo, nav.Next());
-            Assert.Equal(backTo, nav.Next());
+            Assert.Equal(skipTo, nav.Next()?.NextView);
+            Assert.Equal(backTo, nav.Next()?.NextView);
             Assert.False(GlobalDataHandler.IsDownloadFullSoftware);
         }
 
@@ -120,7 +119,7 @@ namespace BrivoDor.Tests
 
             screen.ContinueCommand.Execute(null);
 
-            Assert.Equal("FinishScreen", nav.Next());
+            Assert.Equal("FinishScreen", nav.Next()?.NextView);
             Assert.Contains("LaunchCreateProcess " + launched, Simulator.Actions);
         }
     }
