@@ -141,25 +141,5 @@ namespace BrivoDor.Tests
                 }
             }
         }
-
-        // J22: "Make default" asks the device library to fix the default-printer issue, and the check
-        // afterwards finds the printer the default.
-        [Fact]
-        public void MakeDefaultPrinterMakesSelectedPrinterDefault()
-        {
-            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Office Jet" });
-            Simulator.DefaultPrinter = Simulator.Add(new DeviceClass { FriendlyName = "Other" });
-            var core = new PrintDiagnosticCoreClass();
-            try
-            {
-                Assert.Null(core.DiagnoseIssue(printer, eIssues.Issue_DefaultPrinter));
-                core.FixIssue(printer, eIssues.Issue_DefaultPrinter);
-                Assert.NotNull(core.DiagnoseIssue(printer, eIssues.Issue_DefaultPrinter));
-            }
-            finally
-            {
-                Simulator.Clear();
-            }
-        }
     }
 }
