@@ -38,10 +38,12 @@ namespace BrivoDor
         // Handle further initialization after initialized
         this.Startup += (App_Startup);
         // Runs after App_Startup, so the strings are loaded before the shell is built. On the first
-        // run (no data consent stored yet) the consent window comes instead; its choice restarts the program.
+        // run of an administrator (no data consent stored yet) the consent window comes instead; its
+        // choice restarts the program. A standard user, who cannot store the choice, gets the shell,
+        // which shows NonAdmin.
         this.Startup += (sender, e) =>
         {
-          if (_appStarted)
+          if (_appStarted || !GlobalMethodHandler.IsUserAdministrator())
           {
             new AppBootstrapper().Run();
           }
