@@ -69,11 +69,11 @@ namespace BrivoDor.Tests
             Assert.Contains("resources/strings/texts.baml", compiled);
             Assert.Null(LocalizationSupportHelper.GetLanguageTableSource(0, compiled));
             Assert.Null(LocalizationSupportHelper.GetLanguageTableSource(1033, compiled));
-            // Only English ships: German keeps the English table.
-            Assert.Null(LocalizationSupportHelper.GetLanguageTableSource(1031, compiled));
+            // German ships; French has no table and keeps English.
+            Assert.Equal("/BrivoDor;component/Resources/Strings/Texts.1031.xaml", LocalizationSupportHelper.GetLanguageTableSource(1031, compiled));
+            Assert.Null(LocalizationSupportHelper.GetLanguageTableSource(1036, compiled));
 
-            var withTables = new List<string>(compiled) { "resources/strings/texts.1031.baml", "resources/strings/texts.1034.baml" };
-            Assert.Equal("/BrivoDor;component/Resources/Strings/Texts.1031.xaml", LocalizationSupportHelper.GetLanguageTableSource(1031, withTables));
+            var withTables = new List<string>(compiled) { "resources/strings/texts.1034.baml" };
             // Spanish (modern sort) uses the Spanish table.
             Assert.Equal("/BrivoDor;component/Resources/Strings/Texts.1034.xaml", LocalizationSupportHelper.GetLanguageTableSource(3082, withTables));
         }
