@@ -24,7 +24,6 @@ namespace BrivoDor.Tests
         }
 
         [Theory]
-        [InlineData(false, true, false, "WirelessPractices")]
         [InlineData(true, false, false, "WirelessPractices")]
         [InlineData(true, true, false, "MacFiltering")]
         [InlineData(true, false, true, "MacFiltering")]

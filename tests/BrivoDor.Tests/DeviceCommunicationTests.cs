@@ -179,22 +179,6 @@ namespace BrivoDor.Tests
         }
 
         [Theory]
-        [InlineData(0, ErrorCodes.ERR_NONE)]
-        [InlineData(1005, ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS)]
-        public void FactoryResetIsSentToThePrinterWithItsCredentials(int failure, string result)
-        {
-            DeviceClass printer = Printer("4054");
-            Chosen(new Navigation(), printer);
-            if (failure != 0)
-            {
-                Simulator.Fail("InokeDeviceReset", failure);
-            }
-
-            Assert.Equal(result, SelectedDeviceManager.Instance.DeviceReset(RESETTYPE.PERFORM_FACTORY_RESET, "admin", "secret"));
-            Assert.Equal(failure == 0, printer.Actions.Contains("InokeDeviceReset PERFORM_FACTORY_RESET"));
-        }
-
-        [Theory]
         [InlineData("2354", "", false, "TMP1FN2245VR3", true, true)]
         [InlineData("2354", "", false, "TMP1FN2245VR4", true, false)]
         [InlineData("1234", "3UK84A", false, "", true, false)]

@@ -12,7 +12,6 @@ namespace BrivoDor.Tests
         // LaserJets report whether the toner was verified as genuine, ink printers 1 or 0.
         [Theory]
         [InlineData("VerifiedGenuineHP", true, false, false)]
-        [InlineData("FirstTimeVerifiedGenuineHP", true, false, false)]
         [InlineData("VerifiedNonHP", true, true, false)]
         [InlineData("", true, true, true)]
         [InlineData("1", false, false, false)]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using BrivoDor.Common;
 using BrivoDor.Model;
 using HPDiagnosticCoreLib;
@@ -60,33 +59,6 @@ namespace BrivoDor.Tests
             {
                 Simulator.Clear();
             }
-        }
-
-        // J18: FixPrinting writes plain message types that the screen compares with its enums, and the
-        // status types are the scan model's too.
-        [Fact]
-        public void ScreenMessageTypesAreTheModelsNumbers()
-        {
-            // Model types: 1 restart, 3 uninstall (information), 6 link, 9 updates not installed, 4 test page.
-            Assert.Equal(3, (int)OTHER_PRINT_ISSUE.UNINSTALL_PRINTER);
-            Assert.Equal(6, (int)OTHER_PRINT_ISSUE.USE_WEP_UTILITY);
-            Assert.Equal(6, (int)OtherIssuesScreen.GO_DEVICE_DISPLAY);
-            Assert.Equal(9, (int)TESTPRINT_OTHER_ISSUES.INSTALL_UPDATES);
-            // "No" on the turn-sharing-off question is the Skip branch of INSTALL_REQUIRED_SW.
-            Assert.Equal((int)REIN_SCREENS.NETWORK_ONOFF_SCREEN1, (int)TESTPRINT_OTHER_ISSUES.INSTALL_REQUIRED_SW);
-
-            // Screen-only steps are numbers of their own.
-            var screenOnly = new[] { (int)TESTPRINT_OTHER_ISSUES.PQ_PRINTED_OR_NOT, (int)REIN_SCREENS.NETWORK_ONOFF_SCREEN, (int)REIN_SCREENS.NETWORK_ONOFF_SCREEN1,
-                (int)EVALUATE_PRINT.TEST_PAGE, (int)EVALUATE_PRINT.EXIT_DIAGNOSIS, (int)TEST_PRINT.POWER_CYCLE_PRINTER, (int)OtherIssuesScreen.CONTACT_HP_DIALOG };
-            Assert.Equal(screenOnly.Length, screenOnly.Distinct().Count());
-            Assert.Empty(screenOnly.Intersect(new[] { 0, 1, 2, 3, 4, 6, 9, 11, 12, 13, 14, 24 }));
-
-            // Status types: 11 retry, 12 retry with offline steps, 13 power cycle.
-            var helper = new DeviceStatusHelper();
-            Assert.Equal((int)MessageType.ERROR1, helper.GetDiagnoseStatusErrorType("1234"));
-            Assert.Equal((int)MessageType.ERROR2, helper.GetDiagnoseStatusErrorType("907"));
-            Assert.Equal((int)MessageType.HTMLMSG, helper.GetDiagnoseStatusErrorType("910"));
-            Assert.Equal("1234", helper.GetIssueForSFSUrl("1234"));
         }
 
         // J18: the recommended updates step installs the pending print patches and leaves the

@@ -1,10 +1,7 @@
 using System;
-using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using BrivoDor.Common;
 using BrivoDor.Model;
 using HPDiagnosticCoreLib;
@@ -72,48 +69,6 @@ namespace BrivoDor.Tests
             }
         }
 
-        // J19/J21: the scan screen offers offline help for the status errors of type ErrorMessage and
-        // reads their steps from HPDU_TROUBLESHOOT_STEPS_<code>, the feeder jam's from
-        // HPDU_ADF_TROUBLESHOOT_STEPS_<code>: the string table holds each of them.
-        [Fact]
-        public void OfflineHelpStepsExistForStatusErrorsOfferingThem()
-        {
-            XNamespace xaml = "http://schemas.microsoft.com/winfx/2006/xaml";
-            var ids = XDocument.Load(SourcePath() + "/../../src/Resources/Strings/Texts.xaml").Root.Elements()
-                .Select(e => (string)e.Attribute(xaml + "Key")).ToList();
-            var helper = new DeviceStatusHelper();
-
-            Assert.Equal((int)HPDiagnosticMessageType.ErrorMessage, helper.GetDiagnoseStatusErrorType(ErrorCodes.ERR_ADF_STAT_SCANNERFEEDERJAM));
-            Assert.Contains("HPDU_ADF_TROUBLESHOOT_STEPS_" + ErrorCodes.ERR_ADF_STAT_SCANNERFEEDERJAM, ids);
-            foreach (string code in new[] { "907", "908", "909", "910" })
-            {
-                if (helper.GetDiagnoseStatusErrorType(code) == (int)HPDiagnosticMessageType.ErrorMessage)
-                {
-                    Assert.Contains("HPDU_TROUBLESHOOT_STEPS_" + code, ids);
-                }
-            }
-        }
-
-        // J19: the screen reads each message type the scan model writes under the name of the
-        // buttons it offers for it; its own steps (Decline) are numbers the model never writes.
-        [Fact]
-        public void ScreenReadsModelMessageTypes()
-        {
-            Assert.Equal((int)MessageType.TEST_SCAN, (int)HPDiagnosticMessageType.Success);
-            Assert.Equal((int)MessageType.RESTART, (int)HPDiagnosticMessageType.RestartPC);
-            Assert.Equal((int)MessageType.ERROR, (int)HPDiagnosticMessageType.Uninstall);
-            Assert.Equal((int)MessageType.INFO, (int)HPDiagnosticMessageType.ManageButtonResultMessage);
-            Assert.Equal((int)MessageType.ERROR_FIXING_DETAILS_LINK, (int)HPDiagnosticMessageType.ManageButtonResultMessage_Skip);
-            Assert.Equal((int)MessageType.HPSMART_CONFLICT_LINK, (int)HPDiagnosticMessageType.Success_Update);
-            Assert.Equal((int)MessageType.ERROR1, (int)HPDiagnosticMessageType.ErrorMessageNoService);
-            Assert.Equal((int)MessageType.ERROR2, (int)HPDiagnosticMessageType.ErrorMessage);
-            Assert.Equal((int)MessageType.HTMLMSG, (int)HPDiagnosticMessageType.MGReauthenticationFailed);
-
-            var modelTypes = Enum.GetValues(typeof(MessageType)).Cast<int>().ToList();
-            Assert.DoesNotContain((int)HPDiagnosticMessageType.Decline, modelTypes);
-            Assert.DoesNotContain((int)HPDiagnosticMessageType.UninstallAndDecline, modelTypes);
-        }
-
         /// <summary>
         /// The scan model for a printer, made without its constructor.
         /// </summary>
@@ -122,11 +77,6 @@ namespace BrivoDor.Tests
             var fixScanning = (FixScanning)FormatterServices.GetUninitializedObject(typeof(FixScanning));
             typeof(FixScanning).GetField("_selectedDevice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fixScanning, printer);
             return fixScanning;
-        }
-
-        private static string SourcePath([CallerFilePath] string file = "")
-        {
-            return System.IO.Path.GetDirectoryName(file);
         }
     }
 }

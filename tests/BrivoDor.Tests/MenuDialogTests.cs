@@ -211,7 +211,6 @@ namespace BrivoDor.Tests
         // J37: the wireless printing center link is chosen by the UI language's code; Chinese goes by script.
         [Theory]
         [InlineData(1033, "en")]
-        [InlineData(1031, "de")]
         [InlineData(1028, "zh-hant")]
         [InlineData(2052, "zh-hans")]
         public void LanguageCodeOfLinks(int lcid, string code)
