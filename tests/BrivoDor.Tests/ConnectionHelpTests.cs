@@ -72,7 +72,7 @@ namespace BrivoDor.Tests
         [InlineData("127.0.0.2", "FrontPanelDeviceNotFound")]
         public void FrontPanelPrinterIsFoundByItsAddress(string address, string screen)
         {
-            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Jet Net", DeviceConnectionType = DeviceConnectionType.NW, IPAddress = "127.0.0.1" });
+            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Net Printer", DeviceConnectionType = DeviceConnectionType.NW, IPAddress = "127.0.0.1" });
             var nav = new Navigation();
             var troubleshooting = new FrontPanelDeviceTroubleshootingViewModel(new DeviceManager(nav.Events, null, null), nav.Events);
             ((IActivate)troubleshooting).Activate();

@@ -50,7 +50,7 @@ namespace BrivoDor.Tests
         /// </summary>
         internal static DeviceClass Printer(string pid = "1234", bool installed = true, bool connected = true)
         {
-            var printer = new DeviceClass { PID = pid, Installed = installed, Connected = connected, FriendlyName = "Jet " + pid,
+            var printer = new DeviceClass { PID = pid, Installed = installed, Connected = connected, FriendlyName = "Printer " + pid,
                 DeviceType = DeviceType.Inkjet, DeviceConnectionType = DeviceConnectionType.USB, DeviceFunctionType = DeviceFunctionType.BOTH };
             foreach (PropertyInfo text in typeof(DeviceClass).GetProperties().Where(p => p.PropertyType == typeof(string) && p.CanWrite))
             {

@@ -31,12 +31,12 @@ namespace BrivoDor.Tests
         }
 
         [Theory]
-        [InlineData(false, "Jet Usb,Jet Net")]
-        [InlineData(true, "Jet Net")]
+        [InlineData(false, "Usb Printer,Net Printer")]
+        [InlineData(true, "Net Printer")]
         public void SearchListsTheFoundPrintersThenShowsTheList(bool arpScan, string listed)
         {
-            Simulator.Add(new DeviceClass { FriendlyName = "Jet Usb", DeviceConnectionType = DeviceConnectionType.USB });
-            Simulator.Add(new DeviceClass { FriendlyName = "Jet Net", DeviceConnectionType = DeviceConnectionType.Network });
+            Simulator.Add(new DeviceClass { FriendlyName = "Usb Printer", DeviceConnectionType = DeviceConnectionType.USB });
+            Simulator.Add(new DeviceClass { FriendlyName = "Net Printer", DeviceConnectionType = DeviceConnectionType.Network });
             var nav = new Navigation();
             var devices = new DeviceManager(nav.Events, null, null);
             var search = new SearchProgressViewModel(devices);
@@ -51,7 +51,7 @@ namespace BrivoDor.Tests
         [Fact]
         public async Task NewSearchKeepsTheSelectedPrinterOnlyWhileItIsFound()
         {
-            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Jet Net" });
+            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Net Printer" });
             var devices = new DeviceManager(new EventAggregator(), null, null);
             await devices.FindPrinters(new Progress<int>());
             devices.SetSelectedDevice(devices.PrinterList.Single());
@@ -70,15 +70,15 @@ namespace BrivoDor.Tests
         public async Task ListPreselectsTheFirstPrinterAndNextHandsOnTheChosenOne()
         {
             Simulator.Network = new NetworkSettingsClass();
-            AddPrinter("Jet Usb", DeviceConnectionType.USB, "SN1");
-            DeviceClass printer = AddPrinter("Jet Net", DeviceConnectionType.NW, "SN2");
+            AddPrinter("Usb Printer", DeviceConnectionType.USB, "SN1");
+            DeviceClass printer = AddPrinter("Net Printer", DeviceConnectionType.NW, "SN2");
             var nav = new Navigation();
             var devices = new DeviceManager(nav.Events, null, null);
             await devices.FindPrinters(new Progress<int>());
             var list = new PrinterEnumerationViewModel(devices, nav.Events);
 
             Navigation.Load(list);
-            Assert.Equal("Jet Usb", list.SelectedDevice.FriendlyName);
+            Assert.Equal("Usb Printer", list.SelectedDevice.FriendlyName);
             list.SelectedDevice = list.PrinterCollection.Last();
             list.NextCommand.Execute(null);
 
@@ -88,16 +88,16 @@ namespace BrivoDor.Tests
         }
 
         [Theory]
-        [InlineData("-deviceId sn2:NW", "Jet Net")]
+        [InlineData("-deviceId sn2:NW", "Net Printer")]
         [InlineData("-deviceId SN2:usb", null)]
-        [InlineData("-friendlyName JET USB", "Jet Usb")]
-        [InlineData("-hardwareID usbprint\\sn1", "Jet Usb")]
+        [InlineData("-friendlyName USB PRINTER", "Usb Printer")]
+        [InlineData("-hardwareID usbprint\\sn1", "Usb Printer")]
         [InlineData("-hardwareID usbprint\\sn2", null)]
-        [InlineData("-IPAdress 127.0.0.2", "Jet Net")]
+        [InlineData("-IPAdress 127.0.0.2", "Net Printer")]
         public async Task PrinterNamedOnTheCommandLineIsTakenWithoutAsking(string options, string taken)
         {
-            AddPrinter("Jet Usb", DeviceConnectionType.USB, "SN1");
-            AddPrinter("Jet Net", DeviceConnectionType.NW, "SN2");
+            AddPrinter("Usb Printer", DeviceConnectionType.USB, "SN1");
+            AddPrinter("Net Printer", DeviceConnectionType.NW, "SN2");
             CommandLine.Parse(("-bLaunchFromKarnak " + options).Split(new[] { ' ' }, 3));
             var nav = new Navigation();
             var devices = new DeviceManager(nav.Events, null, null);

@@ -8,9 +8,9 @@ using Xunit;
 namespace BrivoDor.Tests
 {
     /// <summary>
-    /// Fix printing (J18), help for a diagnosed issue (J21), default printer (J22). FixPrinting and
-    /// its screen look up localized strings (WPF) from their constructors on, so the jobs are
-    /// reached through the model parts the diagnosis steps and the buttons call.
+    /// Fix printing (J18), help for a diagnosed issue (J21). FixPrinting and its screen look up
+    /// localized strings (WPF) from their constructors on, so the jobs are reached through the
+    /// model parts the diagnosis steps and the buttons call.
     /// </summary>
     [Collection("Static")]
     public class FixPrintingTests
@@ -20,7 +20,7 @@ namespace BrivoDor.Tests
         [Fact]
         public void StatusCheckReportsPrinterErrorUntilCleared()
         {
-            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Office Jet" });
+            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Test Printer" });
             Simulator.Fail("DiagnoseIssue:Issue_PrinterError", 908, 1);
             var helper = new DeviceStatusHelper();
             try
@@ -44,7 +44,7 @@ namespace BrivoDor.Tests
         [Fact]
         public void FeederStatusCheckedOnlyWithFeeder()
         {
-            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Office Jet" });
+            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Test Printer" });
             Simulator.Fail("DiagnoseIssue:Issue_ScanError", 1001);
             var helper = new DeviceStatusHelper();
             try

@@ -23,7 +23,7 @@ namespace BrivoDor.Tests
         [Fact]
         public async Task ScanStepsPassAndTestScanFindsScanProgram()
         {
-            FixScanning fixScanning = Model(Simulator.Add(new DeviceClass { FriendlyName = "Office Jet", ModelName = "OfficeJet 8000" }));
+            FixScanning fixScanning = Model(Simulator.Add(new DeviceClass { FriendlyName = "Test Printer", ModelName = "Test Printer 8000" }));
             try
             {
                 foreach (eScanIssues issue in Enum.GetValues(typeof(eScanIssues)))
@@ -31,15 +31,15 @@ namespace BrivoDor.Tests
                     Assert.Equal(ErrorCodes.ERR_NONE, await fixScanning.ScanDiagnoseIssue(issue));
                 }
 
-                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Constants.REGPATH_NAME + "\\OfficeJet 8000"))
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(Constants.REGPATH_NAME + "\\Test Printer 8000"))
                 {
                     key.SetValue(Constants.SCAN_APP_PATH, "/opt/scan/scanapp");
-                    key.SetValue(Constants.COMMAND_LINE, "-device OfficeJet");
+                    key.SetValue(Constants.COMMAND_LINE, "-device TestPrinter");
                 }
                 string path = string.Empty, args = string.Empty;
                 Assert.True(fixScanning.GetScanAppInstallpath(ref path, ref args));
                 Assert.Equal("/opt/scan/scanapp", path);
-                Assert.Equal("-device OfficeJet", args);
+                Assert.Equal("-device TestPrinter", args);
 
                 path = string.Empty;
                 Assert.False(fixScanning.GetScanAppInstallpath(ref path, ref args));
@@ -56,7 +56,7 @@ namespace BrivoDor.Tests
         [Fact]
         public async Task ScanStepFailsWithLibraryErrorCode()
         {
-            FixScanning fixScanning = Model(Simulator.Add(new DeviceClass { FriendlyName = "Office Jet" }));
+            FixScanning fixScanning = Model(Simulator.Add(new DeviceClass { FriendlyName = "Test Printer" }));
             Simulator.Fail("DiagnoseIssue:Issue_Scan_Driver", int.Parse(ErrorCodes.ERR_SCANNER_TULIP_LOCK_FAILED), 1);
             try
             {

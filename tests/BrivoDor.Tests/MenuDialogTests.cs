@@ -10,7 +10,7 @@ using Xunit;
 namespace BrivoDor.Tests
 {
     /// <summary>
-    /// The printer, network and help menu dialogs (J29-J39). Most of their view models look up localized
+    /// The printer and help menu dialogs (J29-J33, J37). Most of their view models look up localized
     /// strings (WPF) or hold WPF-typed fields, so the jobs are reached through the SelectedDeviceManager
     /// calls the dialogs and the shell's menu make; advanced printer data runs through its view model.
     /// </summary>
@@ -55,7 +55,7 @@ namespace BrivoDor.Tests
         {
             var printer = Simulator.Add(new DeviceClass
             {
-                FriendlyName = "Office Jet",
+                FriendlyName = "Test Printer",
                 Services = new PrinterServiceClass { AuthenticationRequired = true, AlignPrintHeadSupported = true, PQSupported = true },
             });
             ISelectedDeviceManager manager = Select(printer);
@@ -86,7 +86,7 @@ namespace BrivoDor.Tests
         [Fact]
         public void SupplyLevelsReadFromPrinter()
         {
-            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Office Jet" });
+            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Test Printer" });
             printer.Supplies.Add(new PenInfoClass { ColorLabel = "black", PercentageLevelRemaining = "80", PenState = "ready" });
             printer.Supplies.Add(new PenInfoClass { ColorLabel = "tri-color", PercentageLevelRemaining = "15", PenState = "low" });
             ISelectedDeviceManager manager = Select(printer);
@@ -114,14 +114,14 @@ namespace BrivoDor.Tests
         {
             var printer = Simulator.Add(new DeviceClass
             {
-                FriendlyName = "Office Jet",
+                FriendlyName = "Test Printer",
                 ProductNumber = "CZ992A",
                 MAC = "00:11:22:33:44:55",
                 DriverVersion = "61.3",
                 Installed = true,
                 PrinterData = new PrinterDataClass
                 {
-                    ModelName = "Office Jet 9010", FirmwareVersion = "FW1", SerialNumber = "CN123", MACAddress = "",
+                    ModelName = "Test Printer 9010", FirmwareVersion = "FW1", SerialNumber = "CN123", MACAddress = "",
                     ServiceID = "S1", ProductNumber = "CZ992A", BornDate = "2020", PageCount = "120", EstWarrantyStatus = "expired",
                     PrinterCV1 = "CV", SoftwareVersion = "SW2", PrintHeadNumber = new string('1', 20) + new string('2', 20) + "333",
                     PrinterDriverVersion = "Not Available", PrintHeadInstallDate = "2021", PrintHeadHealth = "worn", PrintHeadWarranty = "2023",
@@ -135,7 +135,7 @@ namespace BrivoDor.Tests
                 var dialog = new LoadedAdvancedPrinterData(deviceManager);
                 dialog.Load();
                 Assert.True(SpinWait.SpinUntil(() => dialog.PrintHeadEndOfWarranty != null, 5000));
-                Assert.Equal("Office Jet 9010", dialog.ModelName);
+                Assert.Equal("Test Printer 9010", dialog.ModelName);
                 Assert.Equal("00:11:22:33:44:55", dialog.MAC);
                 Assert.Equal("61.3", dialog.PrinterDriverVersion);
                 Assert.Equal(new string('1', 20) + " " + new string('2', 20) + " 333", dialog.PrintHeadNumber);
@@ -153,7 +153,7 @@ namespace BrivoDor.Tests
         {
             var printer = Simulator.Add(new DeviceClass
             {
-                FriendlyName = "Office Jet",
+                FriendlyName = "Test Printer",
                 UserName = "admin",
                 Password = "pw",
                 Services = new PrinterServiceClass { AuthenticationRequired = true, DeviceWebServiceURL = "webservices" },
@@ -189,7 +189,7 @@ namespace BrivoDor.Tests
         {
             var printer = Simulator.Add(new DeviceClass
             {
-                FriendlyName = "Office Jet",
+                FriendlyName = "Test Printer",
                 Services = new PrinterServiceClass { HardwareResetSupported = true },
             });
             ISelectedDeviceManager manager = Select(printer);

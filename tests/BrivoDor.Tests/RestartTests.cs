@@ -19,7 +19,7 @@ namespace BrivoDor.Tests
         {
             var printer = Simulator.Add(new DeviceClass
             {
-                FriendlyName = "Office Jet", DeviceModelName = "OfficeJet 8000", DeviceType = DeviceType.InkJet,
+                FriendlyName = "Test Printer", DeviceModelName = "Test Printer 8000", DeviceType = DeviceType.InkJet,
                 DeviceConnectionType = DeviceConnectionType.Network, IPAddress = "10.0.0.7", PreviousNC = "Private"
             });
             var manager = SelectedDeviceManager.Instance;
@@ -35,8 +35,8 @@ namespace BrivoDor.Tests
                 // Next start: the saved details come back once.
                 new ArchiveDeviceInfo().RegistryToDeSerializeArchiveObject();
                 SelectedDeviceInfo saved = GlobalDataHandler.SelectedDeviceDetails;
-                Assert.Equal("Office Jet", saved.FriendlyName);
-                Assert.Equal("OfficeJet 8000", saved.DeviceModelName);
+                Assert.Equal("Test Printer", saved.FriendlyName);
+                Assert.Equal("Test Printer 8000", saved.DeviceModelName);
                 Assert.Equal(DeviceType.InkJet, saved.DeviceType);
                 Assert.Equal("Yes", saved.FromScan);
                 Assert.Equal("Network", saved.ConnectionType);

@@ -82,7 +82,7 @@ namespace BrivoDor.Tests
         [Fact]
         public void TestPrintPrintsPngSelfTestOnSelectedPrinter()
         {
-            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Office Jet" });
+            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Test Printer" });
             var manager = SelectedDeviceManager.Instance;
             IDevice before = manager.SelectedDevice;
             manager.SelectedDevice = printer;
@@ -120,7 +120,7 @@ namespace BrivoDor.Tests
             var screen = new WirelessSetupUnSupportedDeviceTypeViewModel(null, Navigation());
             try
             {
-                manager.SelectedDevice = new DeviceClass { FriendlyName = "Office Jet", DeviceFunctionType = DeviceFunctionType.DEVICE_FUNCTION_ALL };
+                manager.SelectedDevice = new DeviceClass { FriendlyName = "Test Printer", DeviceFunctionType = DeviceFunctionType.DEVICE_FUNCTION_ALL };
                 screen.ContinueCommand.Execute(null);
                 manager.SelectedDevice = null;
                 screen.ContinueCommand.Execute(null);
