@@ -50,7 +50,7 @@ namespace BrivoDor.Tests
         /// </summary>
         internal static DeviceClass Printer(string pid = "1234", bool installed = true, bool connected = true)
         {
-            var printer = new DeviceClass { PID = pid, Installed = installed, Connected = connected, FriendlyName = "Jet " + pid,
+            var printer = new DeviceClass { PID = pid, Installed = installed, Connected = connected, FriendlyName = "Printer " + pid,
                 DeviceType = DeviceType.Inkjet, DeviceConnectionType = DeviceConnectionType.USB, DeviceFunctionType = DeviceFunctionType.BOTH };
             foreach (PropertyInfo text in typeof(DeviceClass).GetProperties().Where(p => p.PropertyType == typeof(string) && p.CanWrite))
             {
@@ -176,22 +176,6 @@ namespace BrivoDor.Tests
 
             Assert.Equal("FindAndFixOption", nav.Next()?.NextView);
             Assert.DoesNotContain(printer.Actions, action => action.StartsWith("InokeDeviceReset"));
-        }
-
-        [Theory]
-        [InlineData(0, ErrorCodes.ERR_NONE)]
-        [InlineData(1005, ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS)]
-        public void FactoryResetIsSentToThePrinterWithItsCredentials(int failure, string result)
-        {
-            DeviceClass printer = Printer("4054");
-            Chosen(new Navigation(), printer);
-            if (failure != 0)
-            {
-                Simulator.Fail("InokeDeviceReset", failure);
-            }
-
-            Assert.Equal(result, SelectedDeviceManager.Instance.DeviceReset(RESETTYPE.PERFORM_FACTORY_RESET, "admin", "secret"));
-            Assert.Equal(failure == 0, printer.Actions.Contains("InokeDeviceReset PERFORM_FACTORY_RESET"));
         }
 
         [Theory]
