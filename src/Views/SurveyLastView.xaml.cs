@@ -65,8 +65,8 @@ namespace BrivoDor.Views
         /// <param name="e">The <see cref="System.Windows.RoutedEventArgs" /> instance containing the event data.</param>
         private void ExitButton_Click(object sender, RoutedEventArgs e)
         {
-            // Closes only this window; the fifth and third survey pages shut the application down
-            // instead.
+            // Closes only this window, which leaves the process running under explicit shutdown, so
+            // the XAML sends the title-bar close to the view model's CloseCommand instead.
             Close();
         }
     }
