@@ -61,9 +61,6 @@ namespace BrivoDor.Model
 
                 using (WebClient webclient = new WebClient())
                 {
-                    webclient.DownloadFileAsync(uri, filelocation);
-
-
                     webclient.DownloadFileCompleted += new AsyncCompletedEventHandler((object sender, AsyncCompletedEventArgs args) =>
                     {
                         try
@@ -89,6 +86,10 @@ namespace BrivoDor.Model
                         _downloadCompleted = true;
                     }
                     });
+
+                    // Started once the handler is attached: a download that ended first would leave
+                    // the flag unset and the loop below waiting for ever.
+                    webclient.DownloadFileAsync(uri, filelocation);
 
                     // Polls the flag once a second and returns the result recorded by the
                     // completion handler.
