@@ -26,8 +26,8 @@ namespace BrivoDor.Tests
 
         private static string Newer()
         {
-            var current = new Version(GlobalMethodHandler.GetFileVersionData());
-            return new Version(current.Major + 1, 0, 0, 0).ToString();
+            var current = new Version(Constants.HPSAPS_VERSION);
+            return new Version(current.Major, current.Minor, current.Build + 1).ToString();
         }
 
         [Fact]
@@ -55,7 +55,7 @@ namespace BrivoDor.Tests
             string link = Constants.HPPSDR_UPDATE_LINK;
             using (var server = new StaticFileServer())
             {
-                server.Add("/hppsdr/HPPSdr.xml", Manifest(GlobalMethodHandler.GetFileVersionData()));
+                server.Add("/hppsdr/HPPSdr.xml", Manifest(Constants.HPSAPS_VERSION));
                 try
                 {
                     Constants.HPPSDR_UPDATE_LINK = server.BaseUrl + "hppsdr/HPPSdr.xml";
