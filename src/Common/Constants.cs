@@ -222,6 +222,14 @@ namespace BrivoDor.Common
         public static string HPPSDR_UPDATE_EXE = "https://ftp.vendor.example/pub/printers/hppsdr/HPPSdr.exe";
         public static string HPPSDR_TEST_UPDATE_LINK = "https://ftp.vendor.example/pub/printers/hppsdr-test/HPPSdr.xml";
         public static string HPPSDR_TEST_UPDATE_EXE = "https://ftp.vendor.example/pub/printers/hppsdr-test/HPPSdr.exe";
+        /// <summary>
+        /// Folders the new program (HPPSdr.exe) is downloaded from: the start-up offer's and the download
+        /// window's, each with its test folder chosen by the test menu.
+        /// </summary>
+        public static string HPPSDR_PATCH_ROOT = "https://updates.example/pub/printers/diag/";
+        public static string HPPSDR_TEST_PATCH_ROOT = "https://updates.example/pub/printers/diag-test/";
+        public static string HPPSDR_DOWNLOAD_ROOT = "https://downloads.example/pub/printers/diag/";
+        public static string HPPSDR_TEST_DOWNLOAD_ROOT = "https://downloads.example/pub/printers/diag-test/";
         public static string HPPSDR_LOCAL_XML_PATH = @"C:\HPPSdr.xml";
         public static string HPPSDR_FIX_LINK = "https://ftp.vendor.example/pub/printers/hppsdr/patches/PSDrSoftwareFix.xml";
         public static string HPPSDR_XML = "HPPSdr.xml";

@@ -130,11 +130,11 @@ namespace BrivoDor.ViewModels
                 // The flag selects the test location instead of the normal one.
                 if (GlobalDataHandler.bTestFtpXML)
                 {
-                    strServerPath = "https://updates.example/pub/printers/diag-test/";
+                    strServerPath = Constants.HPPSDR_TEST_PATCH_ROOT;
                 }
                 else
                 {
-                    strServerPath = "https://updates.example/pub/printers/diag/";
+                    strServerPath = Constants.HPPSDR_PATCH_ROOT;
                 }
 
                 var strFileName = "HPPSdr.exe";

@@ -122,11 +122,11 @@ namespace BrivoDor.ViewModels
                 // both cases.
                 if (GlobalDataHandler.bTestFtpXML)
                 {
-                    _rootUrl = @"https://downloads.example/pub/printers/diag-test/";
+                    _rootUrl = Constants.HPPSDR_TEST_DOWNLOAD_ROOT;
                 }
                 else
                 {
-                    _rootUrl = "https://downloads.example/pub/printers/diag/";
+                    _rootUrl = Constants.HPPSDR_DOWNLOAD_ROOT;
                 }
                 string _filename = "HPPSdr.exe";
                 // The file is saved to the folder of the executing assembly.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using BrivoDor.Common;
 using BrivoDor.Messages;
 using BrivoDor.Model;
@@ -12,9 +13,9 @@ namespace BrivoDor.Tests
 {
     /// <summary>
     /// Updating the program (J40) and the hidden test menu (J41). The update check runs as at start-up
-    /// (StartupCheckManager → CheckingForUpdatesModel). The download of the new program is not run:
-    /// when it completes, DownloadingUpdatesModel replaces the grandparent process's file and shuts
-    /// the WPF application down.
+    /// (StartupCheckManager → CheckingForUpdatesModel). The download of the new program runs only up to
+    /// its request: when it completes, DownloadingUpdatesModel replaces the grandparent process's file
+    /// and shuts the WPF application down, so its completion is dropped.
     /// </summary>
     [Collection("Static")]
     public class UpdateTests
@@ -67,6 +68,39 @@ namespace BrivoDor.Tests
                 finally
                 {
                     Constants.HPPSDR_UPDATE_LINK = link;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Drops what the download posts: its progress and its completion.
+        /// </summary>
+        private sealed class NoCompletion : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+            }
+        }
+
+        [Fact]
+        public void J40_DownloadFetchesTheNewProgramFromTheDownloadRoot()
+        {
+            string root = Constants.HPPSDR_DOWNLOAD_ROOT;
+            SynchronizationContext context = SynchronizationContext.Current;
+            using (var server = new StaticFileServer())
+            {
+                server.Add("/diag/HPPSdr.exe", "new program");
+                Constants.HPPSDR_DOWNLOAD_ROOT = server.BaseUrl + "diag/";
+                SynchronizationContext.SetSynchronizationContext(new NoCompletion());
+                try
+                {
+                    new DownloadingUpdatesProgressViewModel();
+                    Assert.True(SpinWait.SpinUntil(() => { lock (server.Requests) return server.Requests.Contains("/diag/HPPSdr.exe"); }, 10000));
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(context);
+                    Constants.HPPSDR_DOWNLOAD_ROOT = root;
                 }
             }
         }
