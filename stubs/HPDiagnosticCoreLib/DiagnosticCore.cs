@@ -1,4 +1,4 @@
-// Stand-in for the device library's print and scan diagnostic cores: a diagnosis finds the problem a test set up with Simulator.Fail, a fix is recorded.
+// Stand-in for the device library's print and scan diagnostic cores: a diagnosis finds the problem in the simulated state or the one a test set up with Simulator.Fail, a fix is recorded.
 namespace HPDiagnosticCoreLib
 {
     /// <summary>
@@ -39,11 +39,19 @@ namespace HPDiagnosticCoreLib
         /// <summary>The caller's issue number for "the printer is not the default printer".</summary>
         private const int IssueDefaultPrinter = 2;
 
-        /// <summary>Diagnoses an issue; for the default-printer issue the result is null when the printer is not the default.</summary>
+        /// <summary>The caller's issue number for "the printer does not answer".</summary>
+        private const int IssueConnection = 8;
+
+        /// <summary>Diagnoses an issue; for the default-printer issue the result is null when the printer is not the default,
+        /// the connection issue fails (1002 network, 1003 USB) when the printer is not <see cref="DeviceClass.Connected"/>.</summary>
         public object DiagnoseIssue(IDevice device, object issue)
         {
             Simulator.Check(nameof(DiagnoseIssue), issue);
             DeviceClass printer = Simulator.Use(device);
+            if (System.Convert.ToInt32(issue) == IssueConnection && !printer.Connected)
+            {
+                throw new System.Exception("DiagnoseIssue failed (" + (printer.DeviceConnectionType == DeviceConnectionType.USB ? 1003 : 1002) + ")");
+            }
             return System.Convert.ToInt32(issue) == IssueDefaultPrinter && Simulator.DefaultPrinter != printer ? null : issue;
         }
 

@@ -94,10 +94,13 @@ namespace BrivoDor.Tests
         [InlineData("1234", true, true, SoftwareAvailability.SWA_UWD, "FindAndFixInstallPrinter")]
         [InlineData("4054", false, true, SoftwareAvailability.SWA_FUL, "RestoreFactoryDefaults")]
         [InlineData("1234", true, false, SoftwareAvailability.SWA_FUL, "ConnectDevice")]
-        public void CommunicationRoutesByConnectionSoftwareAndModel(string pid, bool installed, bool connected, SoftwareAvailability software, string next)
+        [InlineData("1234", true, false, SoftwareAvailability.SWA_FUL, "ConnectDevice", DeviceConnectionType.Network)]
+        public void CommunicationRoutesByConnectionSoftwareAndModel(string pid, bool installed, bool connected, SoftwareAvailability software, string next,
+            DeviceConnectionType connection = DeviceConnectionType.USB)
         {
             DeviceClass printer = Printer(pid, installed, connected);
             printer.SolutionType = software;
+            printer.DeviceConnectionType = connection;
             var nav = new Navigation();
 
             Communicate(nav, printer);
