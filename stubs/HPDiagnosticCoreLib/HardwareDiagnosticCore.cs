@@ -113,7 +113,7 @@ namespace HPDiagnosticCoreLib
         public object GetPrinterServicesForProtectedDevice(string user, string password)
         {
             Simulator.Check(nameof(GetPrinterServicesForProtectedDevice));
-            return Simulator.CurrentOrFirst().Services;
+            return SignIn(Simulator.CurrentOrFirst(), nameof(GetPrinterServicesForProtectedDevice), user, password).Services;
         }
 
         public object GetEPrinterData(IDevice device, string user, string password)
@@ -177,17 +177,30 @@ namespace HPDiagnosticCoreLib
 
         public void PrintTestPage(IDevice device, PrintPageType page, string user, string password)
         {
-            Simulator.Act(Simulator.Use(device), nameof(PrintTestPage), page);
+            Simulator.Act(SignIn(Simulator.Use(device), nameof(PrintTestPage), user, password), nameof(PrintTestPage), page);
         }
 
         public void InvokePrinterService(IDevice device, PrinterServiceActionType action, string user, string password)
         {
-            Simulator.Act(Simulator.Use(device), nameof(InvokePrinterService), action);
+            Simulator.Act(SignIn(Simulator.Use(device), nameof(InvokePrinterService), user, password), nameof(InvokePrinterService), action);
         }
 
         public void InokeDeviceReset(IDevice device, RESETTYPE type, string user, string password)
         {
-            Simulator.Act(Simulator.Use(device), nameof(InokeDeviceReset), type);
+            Simulator.Act(SignIn(Simulator.Use(device), nameof(InokeDeviceReset), user, password), nameof(InokeDeviceReset), type);
+        }
+
+        /// <summary>
+        /// Signs in to a printer that has a password: fails with the invalid-credentials code (1005) when the
+        /// user name and password are not the printer's.
+        /// </summary>
+        private static DeviceClass SignIn(DeviceClass printer, string method, string user, string password)
+        {
+            if (!string.IsNullOrEmpty(printer.Password) && (user != printer.UserName || password != printer.Password))
+            {
+                throw new System.Exception(method + " failed (1005)");
+            }
+            return printer;
         }
 
         public void EnableESCL(IDevice device, string user, string password)

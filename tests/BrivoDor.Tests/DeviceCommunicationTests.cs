@@ -182,19 +182,17 @@ namespace BrivoDor.Tests
         }
 
         [Theory]
-        [InlineData(0, ErrorCodes.ERR_NONE)]
-        [InlineData(1005, ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS)]
-        public void FactoryResetIsSentToThePrinterWithItsCredentials(int failure, string result)
+        [InlineData("secret", ErrorCodes.ERR_NONE)]
+        [InlineData("wrong", ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS)]
+        public void FactoryResetIsSentToThePrinterWithItsCredentials(string password, string result)
         {
             DeviceClass printer = Printer("4054");
+            printer.UserName = "admin";
+            printer.Password = "secret";
             Chosen(new Navigation(), printer);
-            if (failure != 0)
-            {
-                Simulator.Fail("InokeDeviceReset", failure);
-            }
 
-            Assert.Equal(result, SelectedDeviceManager.Instance.DeviceReset(RESETTYPE.PERFORM_FACTORY_RESET, "admin", "secret"));
-            Assert.Equal(failure == 0, printer.Actions.Contains("InokeDeviceReset PERFORM_FACTORY_RESET"));
+            Assert.Equal(result, SelectedDeviceManager.Instance.DeviceReset(RESETTYPE.PERFORM_FACTORY_RESET, "admin", password));
+            Assert.Equal(password == "secret", printer.Actions.Contains("InokeDeviceReset PERFORM_FACTORY_RESET"));
         }
 
         [Theory]

@@ -56,6 +56,8 @@ namespace BrivoDor.Tests
             var printer = Simulator.Add(new DeviceClass
             {
                 FriendlyName = "Office Jet",
+                UserName = "admin",
+                Password = "pw",
                 Services = new PrinterServiceClass { AuthenticationRequired = true, AlignPrintHeadSupported = true, PQSupported = true },
             });
             ISelectedDeviceManager manager = Select(printer);
@@ -72,8 +74,8 @@ namespace BrivoDor.Tests
                 Assert.True(await manager.InvokePrinterService(45));
                 Assert.Contains("InvokePrinterService " + PrinterServiceActionType.ALIGNPENS, printer.Actions);
 
-                // A service the printer refuses reports failure.
-                Simulator.Fail("InvokePrinterService", 5);
+                // A wrong password is refused.
+                manager.SetPasswordAndUserName("admin", "wrong");
                 Assert.False(await manager.InvokePrinterService(44));
             }
             finally
@@ -183,9 +185,9 @@ namespace BrivoDor.Tests
             }
         }
 
-        // J33: resets reach the printer; refused credentials come back as the code the dialog asks again on.
+        // J33: resets reach the printer.
         [Fact]
-        public void ResetsReachPrinterAndReportRefusedCredentials()
+        public void ResetsReachPrinter()
         {
             var printer = Simulator.Add(new DeviceClass
             {
@@ -198,9 +200,6 @@ namespace BrivoDor.Tests
                 Assert.True(manager.IsDeviceHardwareResetPossible());
                 Assert.Equal(ErrorCodes.ERR_NONE, manager.DeviceReset(RESETTYPE.RESETTYPE_COLD, "", ""));
                 Assert.Contains("InokeDeviceReset " + RESETTYPE.RESETTYPE_COLD, printer.Actions);
-
-                Simulator.Fail("InokeDeviceReset", int.Parse(ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS));
-                Assert.Equal(ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS, manager.DeviceReset(RESETTYPE.RESETTYPE_MEMORY, "admin", "wrong"));
             }
             finally
             {

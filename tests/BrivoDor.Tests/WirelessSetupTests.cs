@@ -99,9 +99,6 @@ namespace BrivoDor.Tests
                 }
                 Assert.True(printed);
                 Assert.Contains("PrintTestPage PAGE_PNG_SELFTEST", printer.Actions);
-
-                Simulator.Fail("PrintTestPage", 1234);
-                Assert.False(manager.InvokePrinterService(46).Result);
             }
             finally
             {
