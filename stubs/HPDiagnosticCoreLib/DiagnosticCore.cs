@@ -89,10 +89,16 @@ namespace HPDiagnosticCoreLib
             Simulator.SpoolerRunning = true;
         }
 
+        /// <summary>Turns on sharing for the printer and records on it the PC network's name and its settings before the change.</summary>
         public void MakeSharingON(IDevice device)
         {
             DeviceClass printer = Simulator.Use(device);
             Simulator.Act(printer, nameof(MakeSharingON));
+            NetworkSettingsClass network = Simulator.Network ?? throw new System.InvalidOperationException("No network");
+            printer.NetworkName = network.Name;
+            printer.PreviousNC = network.Category;
+            printer.PreviousND = network.Discovery;
+            printer.PreviousFPS = network.Sharing;
             printer.SharingOn = true;
         }
 

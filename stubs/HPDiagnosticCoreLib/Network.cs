@@ -75,6 +75,14 @@ namespace HPDiagnosticCoreLib
         public string SubnetMask { get; set; }
         public string DefaultGateway { get; set; }
         public string RouterMAC { get; set; }
+        /// <summary>Gets or sets the name Windows gives the network.</summary>
+        public string Name { get; set; }
+        /// <summary>Gets or sets the network's category ("Public" or "Private").</summary>
+        public string Category { get; set; } = "Public";
+        /// <summary>Gets or sets whether network discovery is on ("On" or "Off").</summary>
+        public string Discovery { get; set; } = "Off";
+        /// <summary>Gets or sets whether file and printer sharing is on ("On" or "Off").</summary>
+        public string Sharing { get; set; } = "Off";
     }
 
     /// <summary>
