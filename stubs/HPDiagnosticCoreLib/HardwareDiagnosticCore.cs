@@ -63,7 +63,7 @@ namespace HPDiagnosticCoreLib
         bool IsPrinterSupport5GhzFrequency(string pid);
         /// <summary>Turns on the current printer's 5 GHz radio.</summary>
         bool CheckandTurnON5GhzRadio();
-        /// <summary>Passes the PC's Wi-Fi settings to the current printer over USB.</summary>
+        /// <summary>Passes the Wi-Fi settings given with SetWifiConfiguration, else the PC's, to the current printer over USB.</summary>
         bool PerformUSBSOW();
         /// <summary>Gets whether the current printer holds Wi-Fi settings.</summary>
         bool VerifyWifiSettingsOfPrinter();
@@ -262,7 +262,7 @@ namespace HPDiagnosticCoreLib
         {
             DeviceClass device = Simulator.CurrentOrFirst();
             Simulator.Act(device, nameof(PerformUSBSOW));
-            device.WifiSsid = Simulator.ActiveWifi?.SSID;
+            device.WifiSsid = device.WifiSsid ?? Simulator.ActiveWifi?.SSID;
             return device.WifiSsid != null;
         }
 
