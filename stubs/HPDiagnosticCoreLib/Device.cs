@@ -133,8 +133,8 @@ namespace HPDiagnosticCoreLib
         public string ProductAudienceInfo { get; set; }
         public string ProductLine { get; set; }
         public string CountryAndRegionName { get; set; }
-        public string ProductNameOIDbyPDS { get; set; }
-        public string ProductSeriesOIDbyPDS { get; set; }
+        public string ProductNameOIDbyPDS { get; set; } = string.Empty;
+        public string ProductSeriesOIDbyPDS { get; set; } = string.Empty;
         public string SWLSFunctionType { get; set; }
         public string SWLSSolutionType { get; set; }
         public string SWLSHPUDownloadURL { get; set; }

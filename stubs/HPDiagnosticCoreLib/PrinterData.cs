@@ -268,14 +268,14 @@ namespace HPDiagnosticCoreLib
     public class EPrintDetailsClass : IEPrintDetails
     {
         public string EmailServicestate { get; set; }
-        public string XMPPConnectionState { get; set; }
+        public string XMPPConnectionState { get; set; } = string.Empty;
         public string PrinterProxySettings { get; set; }
         public string SipServicestate { get; set; }
         public string MobileAppsServicestate { get; set; }
         public string Reason { get; set; }
-        public string PrinterInternetConnection { get; set; }
-        public string InstantInk { get; set; }
-        public string RegistrationState { get; set; }
+        public string PrinterInternetConnection { get; set; } = string.Empty;
+        public string InstantInk { get; set; } = string.Empty;
+        public string RegistrationState { get; set; } = string.Empty;
         public string PrinterEmailAddr { get; set; }
     }
 
