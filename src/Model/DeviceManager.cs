@@ -195,6 +195,8 @@ namespace BrivoDor.Model
                      //Perform ARP
                      deviceCollection = DignosticCoreClient.Instance.DeviceEnumerator.PerformQuickScan(SortOptions: 1);
                      }
+                     // The collection goes on searching; its progress moves the search screen's bar.
+                     deviceCollection.EnumerationProgressNotify += OnEnumeratonProgressNotify;
                 } 
             );
            

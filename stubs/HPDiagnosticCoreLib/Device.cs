@@ -1,7 +1,9 @@
-// Stand-in for the device library's device object and printer enumeration: simulated printers held in memory.
+// Stand-in for the device library's device object and printer enumeration: simulated printers held in memory, found in the background.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace HPDiagnosticCoreLib
 {
@@ -213,22 +215,36 @@ namespace HPDiagnosticCoreLib
     }
 
     /// <summary>
-    /// The devices an enumeration found, 1-based.
+    /// The devices an enumeration finds, 1-based: the search adds them one by one in the background and
+    /// reports its progress as it goes.
     /// </summary>
     public class DeviceCollection : IEnumerable<IDevice>
     {
         /// <summary>The <see cref="State"/> while the enumeration still searches.</summary>
         public const int STATE_SEARCHING = 1;
 
-        private readonly List<IDevice> devices;
+        private readonly List<IDevice> devices = new List<IDevice>();
 
         internal DeviceCollection(IEnumerable<IDevice> found)
         {
-            devices = found.ToList();
+            List<IDevice> toFind = found.ToList();
+            Task.Run(async () =>
+            {
+                for (int i = 0; i < toFind.Count; i++)
+                {
+                    await Task.Delay(50);
+                    devices.Add(toFind[i]);
+                    EnumerationProgressNotify?.Invoke((i + 1) * 100 / toFind.Count);
+                }
+                State = 0;
+            });
         }
 
+        /// <summary>Reports the search's progress in percent each time it adds a device.</summary>
+        public event Action<int> EnumerationProgressNotify;
+
         /// <summary>Gets the enumeration state; 0 when it has finished.</summary>
-        public int State { get; }
+        public int State { get; private set; } = STATE_SEARCHING;
 
         /// <summary>Gets the number of devices.</summary>
         public int Count => devices.Count;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BrivoDor.Common;
 using BrivoDor.Messages;
@@ -46,6 +47,8 @@ namespace BrivoDor.Tests
 
             Assert.Equal("PrinterEnumeration", nav.Next()?.NextView);
             Assert.Equal(listed, string.Join(",", devices.PrinterList.Select(p => p.FriendlyName)));
+            // The bar follows the search below its cap: half-way after the first of two printers.
+            Assert.True(SpinWait.SpinUntil(() => search.Progress == (arpScan ? 0 : 50), 5000));
         }
 
         [Fact]
