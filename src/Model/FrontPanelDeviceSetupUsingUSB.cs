@@ -168,7 +168,7 @@ namespace BrivoDor.Model
                     await _deviceManager.FindPrinters(progress);
                     foreach (HPDevice device in _deviceManager.PrinterList)
                     {
-                        if (device.IpAddress.Contains(ipaddress))
+                        if (device.IpAddress == ipaddress)
                         {
                             ipfound = true;
                             SelectedDevice = device;

@@ -69,11 +69,11 @@ namespace BrivoDor.Tests
         }
 
         [Theory]
-        [InlineData("127.0.0.1", "DeviceCommunication")]
+        [InlineData("127.0.0.21", "DeviceCommunication")]
         [InlineData("127.0.0.2", "FrontPanelDeviceNotFound")]
         public void FrontPanelPrinterIsFoundByItsAddress(string address, string screen)
         {
-            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Jet Net", DeviceConnectionType = DeviceConnectionType.NW, IPAddress = "127.0.0.1" });
+            DeviceClass printer = Simulator.Add(new DeviceClass { FriendlyName = "Jet Net", DeviceConnectionType = DeviceConnectionType.NW, IPAddress = "127.0.0.21" });
             var nav = new Navigation();
             var troubleshooting = new FrontPanelDeviceTroubleshootingViewModel(new DeviceManager(nav.Events, null, null), nav.Events);
             ((IActivate)troubleshooting).Activate();
