@@ -288,11 +288,10 @@ namespace BrivoDor.ViewModels
                 SelectedDevice = GlobalDataHandler.SelectedDevice;
             }
 
-            // GetDeviceWiFiNetwork is async void and returns at its first incomplete await, so
-            // ResetsView normally runs before the found network and flags are applied. The reset
-            // clears state left from an earlier visit.
-            GetDeviceWiFiNetwork();
+            // The reset clears state left from an earlier visit. It runs before GetDeviceWiFiNetwork
+            // (async void), so it cannot clear the network and flags that lookup applies.
             ResetsView();
+            GetDeviceWiFiNetwork();
             if (GlobalDataHandler.IsDeviceHasFrontPanel != null)
             {
                 IsDeviceHasFrontPanel = (bool)GlobalDataHandler.IsDeviceHasFrontPanel;
