@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using BrivoDor.Common;
@@ -56,6 +57,8 @@ namespace BrivoDor.Tests
             var printer = Simulator.Add(new DeviceClass
             {
                 FriendlyName = "Test Printer",
+                UserName = "admin",
+                Password = "pw",
                 Services = new PrinterServiceClass { AuthenticationRequired = true, AlignPrintHeadSupported = true, PQSupported = true },
             });
             ISelectedDeviceManager manager = Select(printer);
@@ -72,8 +75,8 @@ namespace BrivoDor.Tests
                 Assert.True(await manager.InvokePrinterService(45));
                 Assert.Contains("InvokePrinterService " + PrinterServiceActionType.ALIGNPENS, printer.Actions);
 
-                // A service the printer refuses reports failure.
-                Simulator.Fail("InvokePrinterService", 5);
+                // A wrong password is refused.
+                manager.SetPasswordAndUserName("admin", "wrong");
                 Assert.False(await manager.InvokePrinterService(44));
             }
             finally
@@ -170,6 +173,10 @@ namespace BrivoDor.Tests
                 manager.SetPasswordAndUserName("admin", "pw");
                 Assert.True(manager.GetEPrinterData());
                 Assert.Equal("office@print.example", manager.EprinterDetails.PrinterEmailAddr);
+                // The dialog looks up the states the printer did not report in its tables.
+                IEPrintDetails details = manager.EprinterDetails;
+                Assert.All(new[] { details.PrinterInternetConnection, details.InstantInk, details.RegistrationState, details.XMPPConnectionState },
+                    state => Assert.Null(new CloudServiceViewModel().GetValueFromDictionary(new Dictionary<string, string>(), state)));
                 Assert.True(await manager.InvokePrinterService(55));
                 Assert.Contains("PrintTestPage " + PrintPageType.PAGE_AGENT_LOG, printer.Actions);
 
@@ -183,24 +190,25 @@ namespace BrivoDor.Tests
             }
         }
 
-        // J33: resets reach the printer; refused credentials come back as the code the dialog asks again on.
+        // J33: resets reach the printer; a wrong password comes back as the code the dialog asks again on.
         [Fact]
         public void ResetsReachPrinterAndReportRefusedCredentials()
         {
             var printer = Simulator.Add(new DeviceClass
             {
                 FriendlyName = "Test Printer",
+                UserName = "admin",
+                Password = "pw",
                 Services = new PrinterServiceClass { HardwareResetSupported = true },
             });
             ISelectedDeviceManager manager = Select(printer);
             try
             {
                 Assert.True(manager.IsDeviceHardwareResetPossible());
-                Assert.Equal(ErrorCodes.ERR_NONE, manager.DeviceReset(RESETTYPE.RESETTYPE_COLD, "", ""));
-                Assert.Contains("InokeDeviceReset " + RESETTYPE.RESETTYPE_COLD, printer.Actions);
-
-                Simulator.Fail("InokeDeviceReset", int.Parse(ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS));
                 Assert.Equal(ErrorCodes.ERR_DEVICE_RESET_INVALID_CREDENTIALS, manager.DeviceReset(RESETTYPE.RESETTYPE_MEMORY, "admin", "wrong"));
+                Assert.DoesNotContain("InokeDeviceReset " + RESETTYPE.RESETTYPE_MEMORY, printer.Actions);
+                Assert.Equal(ErrorCodes.ERR_NONE, manager.DeviceReset(RESETTYPE.RESETTYPE_COLD, "admin", "pw"));
+                Assert.Contains("InokeDeviceReset " + RESETTYPE.RESETTYPE_COLD, printer.Actions);
             }
             finally
             {
