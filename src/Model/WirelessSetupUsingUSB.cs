@@ -678,7 +678,7 @@ namespace BrivoDor.Model
                     await deviceManager.FindPrinters(progress);
                     foreach (var device in deviceManager.PrinterList)
                     {
-                        if (device.IpAddress.Contains(this.IPAddress))
+                        if (device.IpAddress == this.IPAddress)
                         {
                             DeviceFoundinEnumeration = true;
                             ipfound = true;
