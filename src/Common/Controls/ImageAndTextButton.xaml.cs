@@ -55,6 +55,6 @@ namespace BrivoDor.Common.Controls
 
         public static readonly DependencyProperty OrientationProperty =
             DependencyProperty.Register("Orientation", typeof(Orientation),
-            typeof(ImageAndTextButton), new UIPropertyMetadata(null));
+            typeof(ImageAndTextButton), new UIPropertyMetadata(Orientation.Horizontal));
     }
 }
