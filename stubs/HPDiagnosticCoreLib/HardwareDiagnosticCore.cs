@@ -179,7 +179,7 @@ namespace HPDiagnosticCoreLib
 
         public void PrintTestPage(IDevice device, PrintPageType page, string user, string password)
         {
-            Simulator.Act(SignIn(Simulator.Use(device), nameof(PrintTestPage), user, password), nameof(PrintTestPage), page);
+            Simulator.Act(Simulator.Use(device), nameof(PrintTestPage), page);
         }
 
         public void InvokePrinterService(IDevice device, PrinterServiceActionType action, string user, string password)

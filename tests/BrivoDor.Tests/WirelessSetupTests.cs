@@ -78,11 +78,12 @@ namespace BrivoDor.Tests
             Assert.Equal(supported, new WirelessNetworkManager().GetDeviceSupportedEncryption(compatibility));
         }
 
-        // J27: the test page of the wireless-setup test-print screen is the PNG self-test of the selected printer.
+        // J27: the test page of the wireless-setup test-print screen is the PNG self-test of the selected printer,
+        // printed without a sign-in also when the printer has a password.
         [Fact]
         public void TestPrintPrintsPngSelfTestOnSelectedPrinter()
         {
-            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Test Printer" });
+            var printer = Simulator.Add(new DeviceClass { FriendlyName = "Test Printer", UserName = "admin", Password = "pw" });
             var manager = SelectedDeviceManager.Instance;
             IDevice before = manager.SelectedDevice;
             manager.SelectedDevice = printer;
