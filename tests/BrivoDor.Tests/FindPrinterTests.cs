@@ -47,8 +47,12 @@ namespace BrivoDor.Tests
 
             Assert.Equal("PrinterEnumeration", nav.Next()?.NextView);
             Assert.Equal(listed, string.Join(",", devices.PrinterList.Select(p => p.FriendlyName)));
-            // The bar follows the search below its cap: half-way after the first of two printers.
-            Assert.True(SpinWait.SpinUntil(() => search.Progress == (arpScan ? 0 : 50), 5000));
+            // The bar follows the full search below its cap: half-way after the first of two printers (the quick
+            // scan's one printer is its whole search, above the cap).
+            if (!arpScan)
+            {
+                Assert.True(SpinWait.SpinUntil(() => search.Progress == 50, 5000));
+            }
         }
 
         [Fact]

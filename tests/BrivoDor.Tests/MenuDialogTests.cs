@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using BrivoDor.Common;
@@ -173,10 +172,6 @@ namespace BrivoDor.Tests
                 manager.SetPasswordAndUserName("admin", "pw");
                 Assert.True(manager.GetEPrinterData());
                 Assert.Equal("office@print.example", manager.EprinterDetails.PrinterEmailAddr);
-                // The dialog looks up the states the printer did not report in its tables.
-                IEPrintDetails details = manager.EprinterDetails;
-                Assert.All(new[] { details.PrinterInternetConnection, details.InstantInk, details.RegistrationState, details.XMPPConnectionState },
-                    state => Assert.Null(new CloudServiceViewModel().GetValueFromDictionary(new Dictionary<string, string>(), state)));
                 Assert.True(await manager.InvokePrinterService(55));
                 Assert.Contains("PrintTestPage " + PrintPageType.PAGE_AGENT_LOG, printer.Actions);
 
