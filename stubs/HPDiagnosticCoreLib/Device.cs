@@ -157,7 +157,7 @@ namespace HPDiagnosticCoreLib
         public Dictionary<string, string> Xml { get; } = new Dictionary<string, string>();
         /// <summary>Gets or sets the user name of the printer's web server.</summary>
         public string UserName { get; set; }
-        /// <summary>Gets or sets the password of the printer's web server; when set, resets, printer services and test pages need it.</summary>
+        /// <summary>Gets or sets the password of the printer's web server; when set, resets and printer services need it.</summary>
         public string Password { get; set; }
         /// <summary>Gets or sets the ink subscription status.</summary>
         public string InstantInkStatus { get; set; }
