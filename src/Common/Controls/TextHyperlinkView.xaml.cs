@@ -176,12 +176,12 @@ namespace BrivoDor.Common.Controls
             if (!Msgtxt[0].Contains(messageText))
             {
                 int pos = newMsg.IndexOf(".");
-                // Only a '.' that comes right after the placeholder (index 0) qualifies. Every '.'
-                // in newMsg is then removed and one is added to the link text. For example, "Visit
+                // Only a '.' that comes right after the placeholder (index 0) qualifies. That '.'
+                // is then moved from newMsg to the link text. For example, "Visit
                 // %1. Then retry" gives "Visit ", "Support." and " Then retry".
                 if (pos < 1 && pos != -1)
                 {
-                    newMsg = newMsg.Replace(".", "");
+                    newMsg = newMsg.Substring(1);
                     strHyperlinkText = strHyperlinkText + ".";                                 
                 }
                 _texthyperlinkView.NextMessage = newMsg;
