@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using HPDiagnosticCoreLib;
@@ -67,7 +68,7 @@ namespace BrivoDor.Common
 
 
         private int _downloadedFileCount;
-        private List<DownloadImageInfo> _downloadImageList;
+        private List<DownloadImageInfo> _downloadImageList = new List<DownloadImageInfo>();
         private bool _downloadfileCompleted = true;
         private bool _downloadSinglefileCompleted = true;
 
@@ -116,6 +117,7 @@ namespace BrivoDor.Common
                 // GetProductImageFileName adds to this list when an image is missing, so the list
                 // must exist before that method queues anything.
                 _downloadImageList = new List<DownloadImageInfo>();
+                _downloadedFileCount = 0;
                 foreach (HPDevice device in deviceList)
                 {
                     device.ImageUri = await GetProductImageFileName(device, ProductImageType.TransparentBackground);
@@ -223,8 +225,6 @@ namespace BrivoDor.Common
                                     else
                                     {
 
-                                        downloadIfNotFound = true;
-
                                         _downloadImageList.Add(new DownloadImageInfo { HpDevice = device, ImageDownloadPath = imageDownloadUri, LocalImageFilePath = localFileName });
 
                                         if (downloadIfNotFound)
@@ -309,7 +309,7 @@ namespace BrivoDor.Common
                     {
                         // The count rises even when args.Error is set. A failed download still
                         // finishes the batch, with the generic picture assigned.
-                        _downloadedFileCount++;
+                        int completedCount = Interlocked.Increment(ref _downloadedFileCount);
                         logger.Log(NLog.LogLevel.Info, "Image downloaded");
                         _downloadSinglefileCompleted = true;
                         if (args.Error == null)
@@ -326,21 +326,21 @@ namespace BrivoDor.Common
                         // Successes and failures both count toward this total. For example, with 3
                         // queued images, the third completion brings the count to 3 and releases
                         // the wait in SetAllProductImages.
-                        if (_downloadImageList.Count == _downloadedFileCount)
+                        if (_downloadImageList.Count == completedCount)
                         {
                             _downloadfileCompleted = true;
                             _downloadImageList.Clear();
                         }
                     };
 
-                    webClient.DownloadFileAsync(deviceInfo.ImageDownloadPath, deviceInfo.LocalImageFilePath);
                     _downloadSinglefileCompleted = false;
+                    webClient.DownloadFileAsync(deviceInfo.ImageDownloadPath, deviceInfo.LocalImageFilePath);
                 }
                 catch (Exception ex)
                 {
                     // A download that fails to start is counted as finished. Both wait flags are
                     // released, so neither polling loop waits on it.
-                    _downloadedFileCount++;
+                    Interlocked.Increment(ref _downloadedFileCount);
                     deviceInfo.HpDevice.ImageUri = "/Resources/Images/GenericPrinter.png";
                     _downloadfileCompleted = true;
                     _downloadSinglefileCompleted = true;
