@@ -443,11 +443,11 @@ namespace BrivoDor.Common
         /// <returns></returns>
         public List<string> GetAllProductClasses()
         {
-            // Returns null until a list has been loaded. Otherwise classes come back in XML order,
+            // Returns null until the main list has been loaded. Otherwise classes come back in XML order,
             // duplicates included.
             List<string> productClasses = null;
 
-            if (IsInitialized)
+            if (IsInitialized && _productInfo != null && _productInfo.Items != null)
             {
                 productClasses = _productInfo.Items.Select(productInfoModels => productInfoModels.ProductClass).ToList();
             }
