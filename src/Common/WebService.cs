@@ -55,8 +55,8 @@ namespace BrivoDor.Common
                 {
                     Status = webResponse.StatusDescription;
 
-                    // ASCII decoding turns every byte above 127 into '?'.
-                    Encoding enc = System.Text.Encoding.ASCII;
+                    // UTF-8 decoding keeps characters above 127 intact.
+                    Encoding enc = System.Text.Encoding.UTF8;
                     using (var resstream = new StreamReader(webResponse.GetResponseStream(), enc))
                     {
                         responseContent = resstream.ReadToEnd();
