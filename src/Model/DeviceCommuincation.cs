@@ -466,7 +466,7 @@ namespace BrivoDor.Model
                     bDeviceConnected = true;
 
                     // Check the port when the connection type is network
-                    if (DeviceConnectionType.NETWORK == conType)
+                    if (DeviceConnectionType.NETWORK == conType && !string.IsNullOrEmpty(device.Port))
                     {
                         // For network devices the port is classified a second time after a
                         // successful diagnosis, so _nw_device_port is written again with the same
@@ -1612,7 +1612,7 @@ namespace BrivoDor.Model
                     }
 
                     // If version is vnext then node would not be present in the above some place,so try incase the version is vnext
-                    if (string.IsNullOrEmpty(strErrText))
+                    if (node == null || string.IsNullOrEmpty(strErrText))
                     {
                         node = xmlDoc.SelectSingleNode("/prdcfgdyn:ProductConfigDyn/prdcfgdyn:ProductInformation/dd:MakeAndModelBase", nsMgr);
                         if (node != null)
@@ -1632,7 +1632,7 @@ namespace BrivoDor.Model
                         strErrText = node.InnerText;
                     }
                     // So try incase the version is vnext
-                    if (string.IsNullOrEmpty(strErrText))
+                    if (node == null || string.IsNullOrEmpty(strErrText))
                     {
                         node = xmlDoc.SelectSingleNode("/prdcfgdyn:ProductConfigDyn/prdcfgdyn:ProductInformation/dd:ProductNumber", nsMgr);
                         if (node != null)
@@ -1649,7 +1649,7 @@ namespace BrivoDor.Model
                         strErrText = node.InnerText;
                     }
                     // If version is vnext then node would not be present in the above some place,so try incase the version is vnext
-                    if (string.IsNullOrEmpty(strErrText))
+                    if (node == null || string.IsNullOrEmpty(strErrText))
                     {
                         node = xmlDoc.SelectSingleNode("/prdcfgdyn:ProductConfigDyn/prdcfgdyn:ProductInformation/dd:Version/dd:Revision", nsMgr);
                         if (node != null)
@@ -1666,7 +1666,7 @@ namespace BrivoDor.Model
                         strErrText = node.InnerText;
                     }
                     // If version is vnext then node would not be present in the above some place,so try incase the version is vnext
-                    if (string.IsNullOrEmpty(strErrText))
+                    if (node == null || string.IsNullOrEmpty(strErrText))
                     {
                         node = xmlDoc.SelectSingleNode("/prdcfgdyn:ProductConfigDyn/prdcfgdyn:ProductInformation/dd:Version/dd:UUID", nsMgr);
                         if (node != null)
