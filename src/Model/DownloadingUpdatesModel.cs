@@ -69,7 +69,7 @@ namespace BrivoDor.Model
         {
             try
             {
-                if (!e.Cancelled)
+                if (!e.Cancelled && e.Error == null)
                 {
                     //*.exe download completed
                     if (_downloadedFilePath.Substring(_downloadedFilePath.Length - 3).Equals("exe"))
