@@ -348,6 +348,7 @@ namespace BrivoDor.Model
                 _cancelFixPrintingToken = cancelFixPrintingToken;             
                 _diagStateNext = _selDeviceManager.NextDiagnoseState;             
                 isRetryForDeviceStatus = false;
+                _printIndex = 0;
                 GlobalDataHandler.InitializePSDrTestDataDictionary(true);
                 await DiagnosePrint();
             }
