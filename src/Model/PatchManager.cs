@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using HPDiagnosticCoreLib;
@@ -568,16 +569,17 @@ namespace BrivoDor.Model
                 {
                     bMinModifyDateDataPresent = true;
                     DateTime modifyDate = File.GetLastWriteTime(csFile);
-                    string strModifydate = modifyDate.ToString("dd/MM/yyyy");
+                    string strModifydate = modifyDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    DateTime modifyDateXML = DateTime.ParseExact(csModifyDateXML, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     if (strModifydate != null)
                     {
                         if (csModifyAction.CompareTo("Run if later") == 0) //run if later
                         {
-                            bModifyDateSatisfied = (strModifydate.CompareTo(csModifyDateXML) <= 0);
+                            bModifyDateSatisfied = (modifyDate.Date.CompareTo(modifyDateXML.Date) <= 0);
                         }
                         else if (csModifyAction.CompareTo("Run if earlier") == 0) //run if early
                         {
-                            bModifyDateSatisfied = (strModifydate.CompareTo(csModifyDateXML) >= 0);
+                            bModifyDateSatisfied = (modifyDate.Date.CompareTo(modifyDateXML.Date) >= 0);
                         }
                     }
                     else
@@ -594,7 +596,7 @@ namespace BrivoDor.Model
                     UInt32 sizeInXmlInHex = Convert.ToUInt32(csSizeInXML, 16);
                     FileInfo fi = new FileInfo(csFile);
                     string fileSize = fi.Length.ToString();
-                    UInt32 fileSizeInHex = Convert.ToUInt32(fileSize, 16);
+                    long fileSizeInHex = fi.Length;
                     if (fileSize != null)
                     {
                         if (csSizeAction.CompareTo("Run if smaller") == 0) //run if smaller
@@ -910,7 +912,7 @@ namespace BrivoDor.Model
                 return false;
             }
 
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -1158,12 +1160,12 @@ namespace BrivoDor.Model
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.Load(strArchivedXMLPath);
-                XmlElement root = xmlDoc.OwnerDocument.DocumentElement;
+                XmlElement root = xmlDoc.DocumentElement;
                 if (root == null)
                 {
                     return;
                 }
-                XmlNode node = root.SelectSingleNode("csType");
+                XmlNode node = root.SelectSingleNode(csType);
                 if (node == null)
                 {
                     return;
@@ -1178,16 +1180,17 @@ namespace BrivoDor.Model
                 PatchInstaller patchInfo = null;
                 while (iNodesCount > iIndex)
                 {
-                    string idValue = string.Concat(iIndex, 1.ToString());
+                    string idValue = (iIndex + 1).ToString();
                     string queryString = "/DevicePatches/" + csType +
                                          "/Patch[@Number='" +
-                                         idValue + "]";
+                                         idValue + "']";
                     XmlNode patchNode = xmlDoc.SelectSingleNode(queryString);
-                    if (patchNode != null)
+                    if (patchNode == null)
                     {
                         iIndex++;
                         continue;
                     }
+                    patchInfo = new PatchInstaller();
 
                     XmlNode pIdNode = patchNode.SelectSingleNode("ID");
                     if (pIdNode != null)
