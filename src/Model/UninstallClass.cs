@@ -153,6 +153,7 @@ namespace BrivoDor.Model
                         // The process is started without waiting for it to exit, so its completion
                         // and exit code are not observed.
                         cmdProcess.Start();                                           //Call DelCDM.exe to uninstall MFD-driver
+                        return true;
 
                     }
                     else
@@ -225,6 +226,7 @@ namespace BrivoDor.Model
                         cmdProcess.StartInfo.FileName = strScrubberPath; //FileName is  DelCMDS.exe ( we are calling DelCDM.exe)
                         cmdProcess.StartInfo.Arguments = strParams;                  //Arguments are the parameters
                         cmdProcess.Start();                                           //Call DelCDM.exe to uninstall MFD-driver
+                        return true;
                     }
                     else
                     {
@@ -298,7 +300,7 @@ namespace BrivoDor.Model
         }
 
         /// <summary>
-        /// True means the string parsed and nothing threw. It stays true when the binary fails the
+        /// True means the string parsed and nothing threw. It is false when the binary fails the
         /// trust check and nothing is started.
         /// </summary>
         public bool ExecuteUninstallation(string uninstallString)
@@ -326,6 +328,7 @@ namespace BrivoDor.Model
                     else
                     {
                         logger.Log(LogLevel.Error, "%s Binary not trusted", strPath);
+                        result = false;
                     }
 
                 }
@@ -452,7 +455,8 @@ namespace BrivoDor.Model
                 // Find The Device Uninstall String In Regisry
                 foreach (string strKeyName in reg.GetSubKeyNames())
                 {
-                    strRegMSIDisplayName = Constants.REGISTRY_DISP_NAME + strKeyName;
+                    strRegMSIDisplayName = (systemInfo.Is64BitOperatingSystem ?
+                                                Constants.REGISTRY_DISP_NAME_64 : Constants.REGISTRY_DISP_NAME) + strKeyName;
                     object objVal = reg.OpenSubKey(strKeyName).GetValue(Constants.REGISTRY_PROD_INST);
                     if (objVal != null)
                     {
@@ -466,10 +470,10 @@ namespace BrivoDor.Model
                             subDisplayName = GlobalMethodHandler.CheckForRegistrySubKey(Registry.LocalMachine, strRegMSIDisplayName);
                             if (subDisplayName != null)
                             {
-                                // Appending a RegistryKey adds its full key name. Every matching
+                                // The key's display name value is appended. Every matching
                                 // product is appended with no separator, so several matches form
                                 // one joined string.
-                                _driverName.Append(subDisplayName);
+                                _driverName.Append(subDisplayName.GetValue(Constants.REGISTRY_DISPLAY_NAME));
                             }
                         }
                     }
@@ -575,8 +579,8 @@ namespace BrivoDor.Model
                      (_selectedDevice.DeviceFunctionType == DeviceFunctionType.BOTH))
             {
                 RegistryKey hKeyRoot = Registry.LocalMachine;
-                // This branch reads the value named DIGITALIMAGING_FOLDER from the same key.
-                if (!GetRegVal(hKeyRoot, Constants.REGISTRY_DIGITAL_IMAGING, Constants.DIGITALIMAGING_FOLDER, ref strInstallFolderPath))
+                // This branch reads the value named REGISTRY_VAR_PROGRAM_DIR from the same key.
+                if (!GetRegVal(hKeyRoot, Constants.REGISTRY_DIGITAL_IMAGING, Constants.REGISTRY_VAR_PROGRAM_DIR, ref strInstallFolderPath))
                 {
                     return false;
                 }
@@ -695,7 +699,8 @@ namespace BrivoDor.Model
         public bool IsModelsMatching(string[] strModelKeyList, string strDriverName, string strSrubberFilePath)
         {
             // SCAN Driver
-            if (_selectedDevice.DeviceFunctionType == DeviceFunctionType.SCAN)
+            if ((_selectedDevice.DeviceFunctionType == DeviceFunctionType.SCAN) ||
+                (_selectedDevice.DeviceFunctionType == DeviceFunctionType.BOTH))
             {
                 // Each entry is text up to the first '=' followed by a section name. That
                 // section's DEVICEMODEL_KEY value must contain the driver name, ignoring case.
@@ -761,7 +766,7 @@ namespace BrivoDor.Model
                 }
                 return bResult;
             }
-            // Only SCAN and PRINT devices can match; BOTH and every other type return false.
+            // Only SCAN, BOTH and PRINT devices can match; every other type returns false.
             return false;
         }
         #endregion

@@ -31,5 +31,12 @@ namespace BrivoDor.Tests
                 File.Delete(marker);
             }
         }
+
+        // An uninstaller that fails the trust check is not run, and the failure sends Uninstall on to MSI removal.
+        [Fact]
+        public void UntrustedUninstallerReportsFailure()
+        {
+            Assert.False(new UninstallClass().ExecuteUninstallation("/no/such/uninstaller -u"));
+        }
     }
 }
