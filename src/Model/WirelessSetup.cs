@@ -72,12 +72,13 @@ namespace BrivoDor.Model
                 {
                     string deviceNameFromSSID = GetDeviceNameFromSSID(item.SSID);
                     // Escaping makes the name match as literal text. If nothing is left after
-                    // stripping, the empty pattern matches any device name.
+                    // stripping, the network is skipped.
                     deviceNameFromSSID = RemoveUnicodeChar(deviceNameFromSSID);
                     string deviceNamePattern = Regex.Escape(deviceNameFromSSID);
 
-                    if (Regex.IsMatch(SelectedDevice.FriendlyName, deviceNamePattern, RegexOptions.IgnoreCase)
-                        || Regex.IsMatch(SelectedDevice.ModelName, deviceNamePattern, RegexOptions.IgnoreCase))
+                    if (deviceNameFromSSID.Length > 0
+                        && (Regex.IsMatch(SelectedDevice.FriendlyName, deviceNamePattern, RegexOptions.IgnoreCase)
+                        || Regex.IsMatch(SelectedDevice.ModelName, deviceNamePattern, RegexOptions.IgnoreCase)))
                     {
                         _networkDetail = item;
                         break;
