@@ -385,15 +385,22 @@ namespace BrivoDor.Model
             }
             catch (Exception)
             {
-                Monitor.Exit(_threadObj);
+                if (tcLocked)
+                {
+                    Monitor.Exit(_threadObj);
+                    tcLocked = false;
+                }
             }
             finally
             {
-                // The watcher is torn down only after a successful processing. Otherwise it stays
-                // subscribed for the next insertion.
-                if (tcLocked && USBDeviceProcessed)
+                if (tcLocked)
                 {
                     Monitor.Exit(_threadObj);
+                }
+                // The watcher is torn down only after a successful processing. Otherwise it stays
+                // subscribed for the next insertion.
+                if (USBDeviceProcessed)
+                {
                     ClearUSBPluggedInEvent();
                 }
             }
@@ -894,7 +901,7 @@ namespace BrivoDor.Model
                                     return IsPingSuccess;
                                 }
 
-                                Thread.Sleep(5000); //5 sec
+                                await Task.Delay(5000); //5 sec
                             }
                             else
                             {
@@ -921,7 +928,7 @@ namespace BrivoDor.Model
                             return IsPingSuccess;
                         }
 
-                        Thread.Sleep(5000); //5 sec
+                        await Task.Delay(5000); //5 sec
                     }
                     else
                     {
@@ -1042,7 +1049,11 @@ namespace BrivoDor.Model
             }
             catch (Exception)
             {
-                Monitor.Exit(_threadObj);
+                if (tcLocked)
+                {
+                    Monitor.Exit(_threadObj);
+                    tcLocked = false;
+                }
                 _managementEventWatcher.Stop();
             }
             finally
