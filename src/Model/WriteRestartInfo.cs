@@ -42,6 +42,7 @@ namespace BrivoDor.Model
             {
                 return res;    
             }
+            res = true;
             return res;
         }
 
