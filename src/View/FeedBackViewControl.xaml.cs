@@ -32,7 +32,7 @@ namespace BrivoDor.View
     /// <summary>
     /// Determines whether the item appears with checkbox, radio button or nothing appears.
     /// </summary>
-    public static readonly DependencyProperty SelectionTypeProperty = DependencyProperty.Register("ShowCheckBox",
+    public static readonly DependencyProperty SelectionTypeProperty = DependencyProperty.Register("SelectionType",
       typeof(SelectionType), typeof(FeedBackViewControl));
 
     public SelectionType SelectionType
@@ -179,11 +179,11 @@ namespace BrivoDor.View
               CommandText.IsEnabled = true;
               CommandText.Visibility = System.Windows.Visibility.Visible;
             }
-          }
-          else
-          {
-            CommandText.Text = "";
-            CommandText.Visibility = System.Windows.Visibility.Hidden;
+            else
+            {
+              CommandText.Text = "";
+              CommandText.Visibility = System.Windows.Visibility.Hidden;
+            }
           }
         }       
       }
