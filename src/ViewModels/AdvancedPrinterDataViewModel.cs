@@ -147,6 +147,10 @@ namespace BrivoDor.ViewModels
                     {
 
                     }
+                    finally
+                    {
+                        bgThread = null;
+                    }
                 });
                 try
                 {
@@ -294,9 +298,10 @@ namespace BrivoDor.ViewModels
         {
             try
             {
-                // bgThread is null until the first fetch starts. That case and any failure of the
+                // bgThread is null when no fetch is running. That case and any failure of the
                 // abort are both swallowed.
-                bgThread.Abort();
+                Thread fetchThread = bgThread;
+                fetchThread.Abort();
             }
             catch (Exception)
             {
