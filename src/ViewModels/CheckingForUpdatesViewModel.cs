@@ -119,10 +119,19 @@ namespace BrivoDor.ViewModels
 
             // The wait dialog is shown before the await and hidden after it. Because the await
             // resumes on the UI thread, UpdateAvaliable and ShowWaitDialog are set there.
-            bool x = await CheckForUpdates();
-            UpdateAvaliable = x;
-
-            ShowWaitDialog = false;
+            try
+            {
+                bool x = await CheckForUpdates();
+                UpdateAvaliable = x;
+            }
+            catch (System.Exception)
+            {
+                UpdateAvaliable = false;
+            }
+            finally
+            {
+                ShowWaitDialog = false;
+            }
         }
     }
 }
