@@ -65,11 +65,11 @@ namespace BrivoDor.ViewModels
 
         /// <summary>
         /// The dictionaries must be filled before Initialize, because UpdateDetails translates raw
-        /// status values through them. This runs on every view load.
+        /// status values through them. They are filled on the first view load only.
         /// </summary>
         protected override void OnViewLoaded(object view)
         {
-            CreateWebServiceDictionary();
+            if (webServiceInternetCheckDictinary.Count == 0) CreateWebServiceDictionary();
             Initialize();
             base.OnViewLoaded(view);
             GlobalMethodHandler.TrackScreenDiaplayed("CloudServiceView", null);
@@ -170,8 +170,8 @@ namespace BrivoDor.ViewModels
             webServiceInternetCheckDictinary.Add("proxyConnectionFailed", GlobalMethodHandler.GetStringFromID("HPDU_PROXY_CONNECTION_FAILED"));
             webServiceInternetCheckDictinary.Add("proxyRequiresAuthentication", GlobalMethodHandler.GetStringFromID("HPDU_PROXY_REQUIRES_AUTH"));
             webServiceInternetCheckDictinary.Add("proxyCredentialsIncorrect", GlobalMethodHandler.GetStringFromID("HPDU_PROXY_CREDENTIALS_INCORRECT"));
-            webServiceInternetCheckDictinary.Add("serverConnectionFailed", GlobalMethodHandler.GetStringFromID("HPDU_SERVER_CONNECTION_FAILED "));
-            webServiceInternetCheckDictinary.Add("connected", GlobalMethodHandler.GetStringFromID("HPDU_WLINFO_CONNECTED "));
+            webServiceInternetCheckDictinary.Add("serverConnectionFailed", GlobalMethodHandler.GetStringFromID("HPDU_SERVER_CONNECTION_FAILED"));
+            webServiceInternetCheckDictinary.Add("connected", GlobalMethodHandler.GetStringFromID("HPDU_WLINFO_CONNECTED"));
 
             webservicesInstantInkStatusDictionary.Add("unsubscribed", GlobalMethodHandler.GetStringFromID("HPDU_UNSUBSCRIBED"));
             webservicesInstantInkStatusDictionary.Add("active", GlobalMethodHandler.GetStringFromID("HPDU_ACTIVE"));
@@ -479,7 +479,7 @@ namespace BrivoDor.ViewModels
         public string GetValueFromDictionary(Dictionary<string, string> dictionary, string key)
         {
             string value = null;
-            dictionary.TryGetValue(key, out value);
+            if (key != null) dictionary.TryGetValue(key, out value);
             return value;
         }
         public bool ShowWaitDialog
