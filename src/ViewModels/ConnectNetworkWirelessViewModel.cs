@@ -180,19 +180,22 @@ namespace BrivoDor.ViewModels
                     Process.Start(_karnakDeviceSetupPath);
                     // The one-second pause gives the new process time to appear in the process
                     // list before the scan below.
+                    Task.Run(() =>
+                    {
                     System.Threading.Thread.Sleep(1000);
                     foreach (Process process1 in System.Diagnostics.Process.GetProcesses())
                     {
 
                         if ("DeviceSetup" == process1.ProcessName)
                         {
-                            // WaitForExit blocks the thread that ran the command until the wizard
+                            // WaitForExit blocks a background thread until the wizard
                             // closes. Only the first matching process is waited on.
                             process1.WaitForExit();
                             _alreadyLaunched = false;
                             break;
                         }
                     }
+                    });
                 }
                 else
                 {
