@@ -206,6 +206,10 @@ namespace BrivoDor.ViewModels
                             // A device that needs a factory reset goes to RestoreFactoryDefaults
                             // before any software or firmware check.
                             bool reset = await _deviceCommunication.IsDeviceNeededResetToFactoryDefault(SelectedDevice);
+                            if (_isClosing)
+                            {
+                                break;
+                            }
                             if (reset)
                             {
                                 SetNextView("RestoreFactoryDefaults", _selectedDevice);
@@ -284,6 +288,8 @@ namespace BrivoDor.ViewModels
         /// </summary>
         private async void DoPerformCheckAndUpdateforNonHPPlusPrinters()
         {
+            try
+            {
             // Fixes from the parsed XML are installed before software detection, and only when the
             // list says to apply them.
             bool apply = await _deviceCommunication.GetFixesToApplyAfterDownloadParseXML();
@@ -403,6 +409,15 @@ namespace BrivoDor.ViewModels
                 {
                     SetNextView("FindAndFixInstallPrinter", SelectedDevice);
                 }               
+            }
+            }
+            catch (Exception)
+            {
+                logger.Log(NLog.LogLevel.Info, "Logging DeviceCommunicationViewModel: Exception: PrinterEnumeration");
+                if (!_isClosing)
+                {
+                    SetNextView("PrinterEnumeration");
+                }
             }
         }
         
