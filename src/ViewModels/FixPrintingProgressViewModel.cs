@@ -185,6 +185,8 @@ namespace BrivoDor.ViewModels
                     // through the OperationCanceledException handler.
                     _cancelPrintingToken.ThrowIfCancellationRequested();
                 }
+                if (!_moreInfoShown)
+                    await task;
                 // Skips the jump to 100 and the results screen if the user cancelled or the
                 // results were already opened.
                 if (!_cancelPrintingToken.IsCancellationRequested && !_moreInfoShown)
@@ -217,12 +219,12 @@ namespace BrivoDor.ViewModels
         {
             try
             {
-                // These are set before navigating, so OnDeactivate sees CanCancel false and does
-                // not cancel the repair handed to the next screen.
-                _moreInfoShown = true;
-                CanCancel = false;
                 if (_fixPrinting != null && _fixPrinting.GetPrinterDiagnoseCollection() != null && !_cancelPrintingToken.IsCancellationRequested)
                 {
+                    // These are set before navigating, so OnDeactivate sees CanCancel false and does
+                    // not cancel the repair handed to the next screen.
+                    _moreInfoShown = true;
+                    CanCancel = false;
                     // The results screen receives the repair object and its token source, so it
                     // can still cancel the same run.
                     object[] context = new object[] {_fixPrinting, _selectedDevice, _cancelTokenSource };
