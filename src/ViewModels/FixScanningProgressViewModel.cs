@@ -186,12 +186,12 @@ namespace BrivoDor.ViewModels
 
         private async void MoreInformation()
         {
-            _moreInfoShown = true;
-            CanCancel = false;
-            // Navigates only once the scan has produced a diagnose collection; otherwise CanCancel
-            // stays false.
+            // Navigates only once the scan has produced a diagnose collection; otherwise nothing
+            // changes.
             if (_fixScanning != null && _fixScanning.GetScanDiagnoseCollection() != null)
             {
+                _moreInfoShown = true;
+                CanCancel = false;
                 // The running scan and its token source go along to the details screen.
                 await SetNextView("FixScanning", new object[] { _fixScanning, SelectedDevice, _cancelScanningTokensource });
             }
@@ -218,6 +218,13 @@ namespace BrivoDor.ViewModels
                     // 96.
                     Progress = Progress + 12;
                     await Task.Delay(1000);
+                }
+
+                // A failed scan is released and returns to the repair options screen.
+                if (task.IsFaulted)
+                {
+                    _fixScanning_NotifyCancel(this, EventArgs.Empty);
+                    return;
                 }
 
                 // Only a run that was neither cancelled nor already handed to the details screen
