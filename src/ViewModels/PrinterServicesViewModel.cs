@@ -107,6 +107,7 @@ namespace BrivoDor.ViewModels
 
             ShowWaitDialog = false;
             NotifyPropertyChanged("PrinterServices");
+            NotifyPropertyChanged("ShowTroubleShootingHelpCommand");
         }
 
         /// <summary>
