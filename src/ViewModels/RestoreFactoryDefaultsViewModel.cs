@@ -392,6 +392,10 @@ namespace BrivoDor.ViewModels
                 // The exception is not rethrown. Rethrowing from an async void handler would reach
                 // the dispatcher and end the application.
                 stErrorCode = GlobalMethodHandler.GetErrorCode(ex.Message);
+                logger.Log(LogLevel.Error, "RestoreFactoryDefaultsViewModel: reset failed {0}", ex.Message);
+                EnableYes = true;
+                EnableNo = true;
+                ShowWaitDialog = false;
             }
         }
 
