@@ -60,9 +60,13 @@ namespace BrivoDor.ViewModels
             {
                 await _discoveryManager.FindPrinters(progressIndicator);
             }
+            if (_dialogClosing)
+            {
+                return;
+            }
             logger.Log(NLog.LogLevel.Info, "Calling PrinterEnumeration view");
 
-            // Runs once the search completes, whatever it found.
+            // Runs once the search completes, whatever it found, unless the screen has been left.
             _discoveryManager.SetNextView("PrinterEnumeration");
         }
 

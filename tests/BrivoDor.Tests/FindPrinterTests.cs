@@ -55,6 +55,21 @@ namespace BrivoDor.Tests
             }
         }
 
+        // Leaving the search screen while it searches keeps the list from opening over the next screen.
+        [Fact]
+        public void SearchLeftBeforeItEndsOpensNoList()
+        {
+            Simulator.Add(new DeviceClass { FriendlyName = "Net Printer", DeviceConnectionType = DeviceConnectionType.Network });
+            var nav = new Navigation();
+            var search = new SearchProgressViewModel(nav.Devices);
+            ((IActivate)search).Activate();
+
+            Navigation.Load(search);
+            ((IDeactivate)search).Deactivate(false);
+
+            Assert.Null(nav.Next(5000));
+        }
+
         [Fact]
         public async Task NewSearchKeepsTheSelectedPrinterOnlyWhileItIsFound()
         {
