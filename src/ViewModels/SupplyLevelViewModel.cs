@@ -898,7 +898,8 @@ namespace BrivoDor.ViewModels
             {
                 FriendlyName = SelectedDevice.FriendlyName;
             }
-            this.CreateCartridgeStatus();
+            if (CartridgeStatus.Count == 0)
+                this.CreateCartridgeStatus();
             await CreateSupplylevels();
         }
 
