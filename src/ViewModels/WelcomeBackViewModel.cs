@@ -164,7 +164,7 @@ namespace BrivoDor.ViewModels
                     logger.Log(LogLevel.Info, "WelcomeBackViewModel:GetRestartEnumerationResult:hpDevice.FriendlyName{0},ModelName{1},ReDiagnosePrinter{2}", dev.FriendlyName, dev.ModelName, _selDevMgr.ReDiagnosePrinter);
                     // Four checks: either device name against either remembered value. The break
                     // below makes the first match win.
-                    if (_selDevMgr.ReDiagnosePrinter.Contains(dev.FriendlyName) || _selDevMgr.ReDiagnosePrinter.Contains(dev.ModelName) || _selDevMgr.ReDiagnosePrinterDeviceName.Contains(dev.FriendlyName) || _selDevMgr.ReDiagnosePrinterDeviceName.Contains(dev.ModelName))
+                    if ((!string.IsNullOrEmpty(dev.FriendlyName) && (_selDevMgr.ReDiagnosePrinter.Contains(dev.FriendlyName) || _selDevMgr.ReDiagnosePrinterDeviceName.Contains(dev.FriendlyName))) || _selDevMgr.ReDiagnosePrinter.Contains(dev.ModelName) || _selDevMgr.ReDiagnosePrinterDeviceName.Contains(dev.ModelName))
                     {
                         // Falls back to the model name when the friendly name is null or empty.
                         FriendlyName = !string.IsNullOrEmpty(dev.FriendlyName) ? dev.FriendlyName : dev.ModelName;
@@ -296,9 +296,8 @@ namespace BrivoDor.ViewModels
             ShowWaitDialog = true;
             try
             {
-                if (_foundDevice == true)
+                if (_foundDevice == true && await CustomDeviceCommunication())
                 {
-                    await CustomDeviceCommunication();
 
                     // Only the exact, case-sensitive value "No" leads to printing. Any other
                     // value, including "no", leads to scanning.
@@ -334,7 +333,7 @@ namespace BrivoDor.ViewModels
             {
                 StartOver();
             }
-            return true;
+            return isConnected;
         }
 
         private void PerformDeviceCommunication()
