@@ -5,6 +5,7 @@ using BrivoDor.Messages;
 using BrivoDor.Model;
 using Microsoft.Win32;
 using System;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 
@@ -71,13 +72,13 @@ namespace BrivoDor.ViewModels
 
         private async void Next()
         {
-            // RestorePreviousNetwork is async void, so the view switch below is published without
+            // RestorePreviousNetwork is not awaited, so the view switch below is published without
             // waiting for the push to finish.
             RestorePreviousNetwork();
             await SetNextView("WirelessProtectedSetup", SelectedDevice);
         }
 
-        private async void RestorePreviousNetwork()
+        private async Task<bool> RestorePreviousNetwork()
         {
             // Disabled while pushing. It is re-enabled only when the push returns false and stays
             // disabled after success.
@@ -87,12 +88,15 @@ namespace BrivoDor.ViewModels
             {
                 IsRestoreNetworkEnabled = true;
             }
+            return retVal;
         }
 
         private async void Restore()
         {
-            RestorePreviousNetwork();
-            await SetNextView("FinishScreen");
+            if (await RestorePreviousNetwork())
+            {
+                await SetNextView("FinishScreen");
+            }
         }
 
         public HPDevice SelectedDevice
