@@ -59,7 +59,7 @@ namespace BrivoDor.ViewModels
                 bool result = await _wirelessSetUpModel.SavingNetworkSettingsToPrinter();
 
                 // True goes to IP address retrieval and false to the USB failure screen. An
-                // exception ends the method with no next screen published.
+                // exception also goes to the USB failure screen.
                 if (result)
                 {
                     await SetNextView("WirelessSetupRetrievingIPAddress");
@@ -69,7 +69,14 @@ namespace BrivoDor.ViewModels
                     await SetNextView("WirelessSetupUsbFailed");
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                try
+                {
+                    await SetNextView("WirelessSetupUsbFailed");
+                }
+                catch (Exception) { }
+            }
         }
 
         /// <summary>
