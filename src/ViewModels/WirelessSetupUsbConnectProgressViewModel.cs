@@ -132,8 +132,18 @@ namespace BrivoDor.ViewModels
                 }
 
             }
-            catch (Exception)
-            {}
+            catch (Exception ex)
+            {
+                logger.Log(NLog.LogLevel.Error, ex, "Wireless setup USB connect progress failed");
+                try
+                {
+                    await SetNextView("WirelessSetupUsbDeviceConnectionFailed");
+                }
+                catch (Exception)
+                {
+                    // do nothing
+                }
+            }
         }
 
         /// <summary>
