@@ -73,6 +73,8 @@ namespace BrivoDor.ViewModels
                 IsRefreshButtonEnabled = false;
                 await Task.Factory.StartNew(async () =>
                 {
+                    try
+                    {
 
                     await _wirelessSetUpModel.GetAllWifiNetworksInPrinter();
 
@@ -80,8 +82,16 @@ namespace BrivoDor.ViewModels
                     // DisplayName plus "View" gives "WirelessSetupUsbSelectNetworkView", the same
                     // name used when the screen view is tracked.
                     GlobalMethodHandler.TrackButtonClick(DisplayName+"View", "RefreshList", GlobalDataHandler.LocalContext);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Log(NLog.LogLevel.Error, "Refreshing the wifi list failed: {0}", ex);
+                    }
+                    finally
+                    {
                     IsRefreshButtonEnabled = true;
                     _Refreshbuttonclick = false;
+                    }
                 }, TaskCreationOptions.AttachedToParent);
             }
             
@@ -118,7 +128,7 @@ namespace BrivoDor.ViewModels
 
                     wirelessnetworkCollection = new ObservableCollection<WirelessNetworkManager>();
                     wirelessnetworkCollection = _wirelessSetUpModel.GetWirelessSettingsList;
-                    logger.Log(NLog.LogLevel.Info, "wifi list count {0}", wirelessnetworkCollection.Count);
+                    logger.Log(NLog.LogLevel.Info, "wifi list count {0}", wirelessnetworkCollection != null ? wirelessnetworkCollection.Count : 0);
                     if (wirelessnetworkCollection != null && wirelessnetworkCollection.Count > 0)
                     {
 
