@@ -308,6 +308,7 @@ namespace BrivoDor.ViewModels
             IsConnecting = false;
             PasswordBoxVisibility = false;
             IsRetryPassword = false;
+            IsLaserJetDevice = false;
             NetworkDetail = null;
             PassWord = string.Empty;
         }
