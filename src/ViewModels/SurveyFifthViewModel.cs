@@ -78,7 +78,14 @@ namespace BrivoDor.ViewModels
             if (survyResultsBool)
             {
                 logger.Log(LogLevel.Info, "logging,Survey Data to pepto start.");
-                await WebgenDataManager.PostSurveyToPepto();
+                try
+                {
+                    await WebgenDataManager.PostSurveyToPepto();
+                }
+                catch (System.Exception ex)
+                {
+                    logger.Log(LogLevel.Error, "logging,Survey Data to pepto failed. " + ex.Message);
+                }
             }
             logger.Log(LogLevel.Info, "logging,Survey Data End.");
             Application.Current.Shutdown();

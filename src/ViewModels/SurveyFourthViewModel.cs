@@ -58,7 +58,14 @@ namespace BrivoDor.ViewModels
                 // Non-blocking Web call
                 logger.Log(LogLevel.Info, "logging,Survey Data to pepto start.");
                 // Shutdown is called only after this post completes.
-                await WebgenDataManager.PostSurveyToPepto();
+                try
+                {
+                    await WebgenDataManager.PostSurveyToPepto();
+                }
+                catch (System.Exception ex)
+                {
+                    logger.Log(LogLevel.Error, "logging,Survey Data to pepto failed. " + ex.Message);
+                }
             }
             logger.Log(LogLevel.Info, "logging,Survey Data End.");
             Application.Current.Shutdown();
