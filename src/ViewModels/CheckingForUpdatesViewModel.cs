@@ -121,8 +121,7 @@ namespace BrivoDor.ViewModels
             // resumes on the UI thread, UpdateAvaliable and ShowWaitDialog are set there.
             try
             {
-                bool x = await CheckForUpdates();
-                UpdateAvaliable = x;
+                UpdateAvaliable = await CheckForUpdates();
             }
             catch (System.Exception)
             {
