@@ -596,16 +596,16 @@ namespace BrivoDor.Model
                     UInt32 sizeInXmlInHex = Convert.ToUInt32(csSizeInXML, 16);
                     FileInfo fi = new FileInfo(csFile);
                     string fileSize = fi.Length.ToString();
-                    long fileSizeInHex = fi.Length;
+                    long fileSizeInBytes = fi.Length;
                     if (fileSize != null)
                     {
                         if (csSizeAction.CompareTo("Run if smaller") == 0) //run if smaller
                         {
-                            bSizeSatisfied = fileSizeInHex >= sizeInXmlInHex;
+                            bSizeSatisfied = fileSizeInBytes >= sizeInXmlInHex;
                         }
                         else if (csSizeAction.CompareTo("Run if larger") == 0) //run if larger
                         {
-                            bSizeSatisfied = fileSizeInHex <= sizeInXmlInHex;
+                            bSizeSatisfied = fileSizeInBytes <= sizeInXmlInHex;
                         }
                     }
                     else
