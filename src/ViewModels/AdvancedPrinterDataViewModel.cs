@@ -178,13 +178,13 @@ namespace BrivoDor.ViewModels
                         // device's value is preferred, then the printer data's, and if both are
                         // too long the row shows the placeholder. An 8-character value is kept; a
                         // 9-character one is not.
-                        string protectname = (8 >= SelectedDevice.ProductNumber.Length ? SelectedDevice.ProductNumber : string.Empty);
-                        if (string.IsNullOrEmpty(protectname))
+                        string productNumber = (8 >= SelectedDevice.ProductNumber.Length ? SelectedDevice.ProductNumber : string.Empty);
+                        if (string.IsNullOrEmpty(productNumber))
                         {
-                            var tmp = PrinterData.ProductNumber;
-                            protectname = (8 >= tmp.Length ? tmp : "");
+                            var printerProductNumber = PrinterData.ProductNumber;
+                            productNumber = (8 >= printerProductNumber.Length ? printerProductNumber : "");
                         }
-                        ProductNumber = AsignIfNotEmpty(protectname);
+                        ProductNumber = AsignIfNotEmpty(productNumber);
 
                         BornDate = AsignIfNotEmpty(PrinterData.BornDate);
 
