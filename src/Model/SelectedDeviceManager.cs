@@ -92,24 +92,32 @@ namespace BrivoDor.Model
         static private NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
         private static IHardwareDiagnosticCore hardwareDiagnosticCore;
         private static ISelectedDeviceManager _instance;
+        private static readonly object padlock = new object();
 
      
 
+        /// <summary>
+        /// Built once under the lock. The device library core is created on a pool thread and
+        /// waited for, so the first caller can use it at once.
+        /// </summary>
         public static ISelectedDeviceManager Instance
         {
             get
             {
-                if (_instance == null)
+                lock (padlock)
                 {
-                    _instance = new SelectedDeviceManager();
-                    Task.Run(() =>
+                    if (_instance == null)
                     {
-                        var diagCore = new CoHardwareDiagnosticCoreClass();
-                        hardwareDiagnosticCore = diagCore;
-                        return diagCore;
-                    });
+                        _instance = new SelectedDeviceManager();
+                        Task.Run(() =>
+                        {
+                            var diagCore = new CoHardwareDiagnosticCoreClass();
+                            hardwareDiagnosticCore = diagCore;
+                            return diagCore;
+                        }).Wait();
+                    }
+                    return _instance;
                 }
-                return _instance;
             }
         }
 
@@ -683,11 +691,11 @@ namespace BrivoDor.Model
                 IPrinterData printerData;
                 if (GetDeviceType() == DeviceType.DEVICE_SCANNER)
                 {
-                    printerData = (IPrinterData)hardwareDiagnosticCore.GetAdvancedPrinterData(this.SelectedDevice, AdvInfoActionType.INFO_WARRANTY_CV1_MAIPS);
+                    printerData = (IPrinterData)hardwareDiagnosticCore.GetAdvancedPrinterData(this.SelectedDevice, AdvInfoActionType.INFO_SCANNER_CV1);
                 }
                 else
                 {
-                    printerData = (IPrinterData)hardwareDiagnosticCore.GetAdvancedPrinterData(this.SelectedDevice, AdvInfoActionType.INFO_SCANNER_CV1);
+                    printerData = (IPrinterData)hardwareDiagnosticCore.GetAdvancedPrinterData(this.SelectedDevice, AdvInfoActionType.INFO_WARRANTY_CV1_MAIPS);
                 }
                 if (printerData != null)
                 {
@@ -1183,6 +1191,7 @@ namespace BrivoDor.Model
                 if (GlobalMethodHandler.IsPageCountPerMonthGreater(startInformation, bornDate, carepackPageCount))
                 {
                     SetDifferentiatedSupport = true;
+                    bResult = true;
                 }
             }
             return bResult;
@@ -2129,7 +2138,15 @@ namespace BrivoDor.Model
             {
                 string strFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 logger.Info("Download Path :{0}", strFilePath);
-                Process.Start(strFilePath + "\\hpUpsetup.exe");
+                // The downloaded updater runs only when its signature is trusted.
+                if (hardwareDiagnosticCore.IsBinaryTrusted(strFilePath + "\\hpUpsetup.exe"))
+                {
+                    Process.Start(strFilePath + "\\hpUpsetup.exe");
+                }
+                else
+                {
+                    logger.Error("{0} Binary not trusted", strFilePath + "\\hpUpsetup.exe");
+                }
             }
         }
 
