@@ -222,15 +222,15 @@ namespace BrivoDor.ViewModels
                         await PerformReset(resetType, passwordRequired);
                     }
                 }
-                if (Type == "HardwareReset")
-                {
-                    HardwareResetBtnEnabled = true;
-                }
-                else if (Type == "MemoryReset")
-                {
-                    MemoryResetBtnEnabled = true;
-                }
-
+            }
+            // Also reached when the credential window is cancelled, so the button works again.
+            if (Type == "HardwareReset")
+            {
+                HardwareResetBtnEnabled = true;
+            }
+            else if (Type == "MemoryReset")
+            {
+                MemoryResetBtnEnabled = true;
             }
         }
 
