@@ -26,8 +26,8 @@ namespace BrivoDor.ViewModels
 
     /// <summary>
     /// Reminder to install a printer firmware update. "Remind Me Next Time" records the skip in the
-    /// registry under the printer's serial number. "Don't Show Again" only records the click and
-    /// closes the window.
+    /// registry under the printer's serial number. "Don't Show Again" records the skip there as
+    /// the last one allowed, so the reminder returns only for newer firmware.
     /// </summary>
     [Export(typeof(InstallPrinterUpdateReminderViewModel))]
     class InstallPrinterUpdateReminderViewModel : Screen, INotifyPropertyChanged
@@ -78,11 +78,12 @@ namespace BrivoDor.ViewModels
 
 
         /// <summary>
-        /// Nothing is written to the registry on this path.
+        /// Stores the skip count that stops the reminder for the firmware version on offer.
         /// </summary>
         private void PrinterUpdateDoNotShowAgain()
         {
             GlobalMethodHandler.TrackButtonClick(DisplayName + "View", "Don't Show Again", null);
+            this.UpdateAZNPFWUpdateSkipInfoToRegistry(Constants.MANUAL_FW_UPDATE_USER_SKIP_COUNT);
             foreach (InstallPrinterUpdateReminderView window in Application.Current.Windows.OfType<InstallPrinterUpdateReminderView>())
             {
                 window.Close();
@@ -104,7 +105,8 @@ namespace BrivoDor.ViewModels
         /// <summary>
         /// Updates The Required Information in Registry
         /// </summary>
-        private void UpdateAZNPFWUpdateSkipInfoToRegistry()
+        /// <param name="skipCount">Skip count to store; the last one allowed also stores the version.</param>
+        private void UpdateAZNPFWUpdateSkipInfoToRegistry(int skipCount = 2)
         {
             try
             {
@@ -135,9 +137,9 @@ namespace BrivoDor.ViewModels
                     var KeyValueSkippedOnceValue = GlobalMethodHandler.GetRegValue(key, strPath.ToString(), Constants.FW_UPDATE_SKIP_COUNT);
 
 
-                    // On the first skip only, when no skip count exists yet, the firmware version
-                    // being skipped is stored. Later skips leave that stored version unchanged.
-                    if (KeyValueSkippedOnceValue == null)
+                    // On the first skip, when no skip count exists yet, and on the last one allowed,
+                    // the firmware version being skipped is stored. Other skips leave it unchanged.
+                    if (KeyValueSkippedOnceValue == null || skipCount >= Constants.MANUAL_FW_UPDATE_USER_SKIP_COUNT)
                     {
                         //open an registry for set
                         GlobalMethodHandler.SetRegistryValue(key, strPath.ToString(),
@@ -147,14 +149,13 @@ namespace BrivoDor.ViewModels
                     {
                         // The stored count is read only to be logged. A non-numeric value throws
                         // here and is caught, so the count write below does not happen. Otherwise
-                        // the count is always written as the fixed value "2", whatever was stored
-                        // before.
+                        // the given count is written, whatever was stored before.
                         int i = int.Parse(KeyValueSkippedOnceValue.ToString());
                         logger.Log(LogLevel.Info, "RegValue :{0}", i);
                     }
                     //Update the Skipping count
                     GlobalMethodHandler.SetRegistryValue(key, strPath.ToString(), Constants.FW_UPDATE_SKIP_COUNT,
-                        "2", RegistryValueKind.DWord);
+                        skipCount, RegistryValueKind.DWord);
 
                 }
             }
