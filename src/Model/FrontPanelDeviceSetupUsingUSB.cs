@@ -118,6 +118,7 @@ namespace BrivoDor.Model
             NetworkDetail.IsConnected = String.Empty;
             NetworkDetail.IsEnabled = String.Empty;
             NetworkDetail.NetworkType = String.Empty;
+            WirelessInterfaceStatus = false;
             WirelessNetworkManager wifinetwork = new WirelessNetworkManager();
             // The list is replaced on each call. GetWirelessSettingsList stays null until this
             // runs.
@@ -131,7 +132,7 @@ namespace BrivoDor.Model
                     NetworkDetail = network;
                     WirelessInterfaceStatus = true;
                     // The first connected network wins. If none is connected, NetworkDetail stays
-                    // blank and WirelessInterfaceStatus keeps its previous value.
+                    // blank and WirelessInterfaceStatus stays false.
                     return;
                 }
             }

@@ -364,10 +364,9 @@ namespace BrivoDor.Model
         }
 
         /// <summary>
-        /// Every search runs on the unchanged input, and a later match replaces an earlier result,
-        /// so the last pattern found decides the output. e.g. for "Model 400 PCL Class Driver", "
-        /// PCL Class" gives "Model 400", " Class" gives "Model 400 PCL", and " PCL" gives "Model
-        /// 400". Names with none of the patterns come back unchanged.
+        /// The class suffixes are cut from the input, then " Class" and " PCL" from what is left,
+        /// so the most specific match stays. e.g. "Model 400 PS Class Driver" gives "Model 400".
+        /// Names with none of the patterns come back unchanged.
         /// </summary>
         private string GetGenericModelName(string sModelName)
         {
@@ -387,16 +386,16 @@ namespace BrivoDor.Model
                 modifiedModelName = sModelName.Remove(nIndex, sModel_Length - nIndex);
             }
 
-            nIndex = sModelName.IndexOf(" Class");
+            nIndex = modifiedModelName.IndexOf(" Class");
             if (-1 != nIndex)
             {
-                modifiedModelName = sModelName.Remove(nIndex, sModel_Length - nIndex);
+                modifiedModelName = modifiedModelName.Remove(nIndex);
             }
 
-            nIndex = sModelName.IndexOf(" PCL");
+            nIndex = modifiedModelName.IndexOf(" PCL");
             if (-1 != nIndex)
             {
-                modifiedModelName = sModelName.Remove(nIndex, sModel_Length - nIndex);
+                modifiedModelName = modifiedModelName.Remove(nIndex);
             }
 
             return modifiedModelName;

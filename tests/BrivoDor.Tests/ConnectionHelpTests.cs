@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using BrivoDor.Common;
 using BrivoDor.Model;
 using BrivoDor.ViewModels;
@@ -83,6 +84,45 @@ namespace BrivoDor.Tests
             var next = nav.Next();
             Assert.Equal(screen, next.NextView);
             Assert.Same(screen == "DeviceCommunication" ? printer : null, (next.context as HPDevice)?.Device);
+        }
+
+        // A Wi-Fi connection seen on an earlier visit is not reported once the PC has none.
+        [Fact]
+        public void FrontPanelHelpSeesNoStaleWifiConnection()
+        {
+            FrontPanelDeviceSetupUsingUSB.GetInstance.WirelessInterfaceStatus = true;
+            var troubleshooting = new FrontPanelDeviceTroubleshootingViewModel(null, new EventAggregator());
+
+            ((IActivate)troubleshooting).Activate();
+
+            Assert.False(troubleshooting.DefaultWirelessStatus);
+        }
+
+        // The setup launcher is last looked for under the model name without its class suffix.
+        [Fact]
+        public void WirelessHelpFindsTheLauncherByTheGenericModelName()
+        {
+            string programFiles = Path.Combine(Path.GetTempPath(), "brivodor-programfiles");
+            string launcher = Path.Combine(programFiles, "IXVEVO", "Model 400 series", "bin", "DeviceSetupLauncher.exe");
+            Directory.CreateDirectory(Path.GetDirectoryName(launcher));
+            File.WriteAllText(launcher, "");
+            string saved = Environment.GetEnvironmentVariable("ProgramW6432");
+            Environment.SetEnvironmentVariable("ProgramW6432", programFiles);
+            try
+            {
+                SelectedDeviceManager.Instance.SelectedDevice = new DeviceClass
+                {
+                    DeviceConnectionType = DeviceConnectionType.NETWORK, DeviceType = DeviceType.DIAG501,
+                    DeviceDesc = "Other", Driver = "Other", ModelName = "Model 400 PS Class Driver"
+                };
+
+                Assert.True(File.Exists(new TroubleshootManager(true).GetKarnakDeviceSetupLauncherPath()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ProgramW6432", saved);
+                Directory.Delete(programFiles, true);
+            }
         }
 
         [Theory]
