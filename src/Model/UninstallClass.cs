@@ -498,7 +498,7 @@ namespace BrivoDor.Model
             // Tokens are tried in this order, and the first one present decides the split, even if
             // another token appears earlier in the string. Searches are case-sensitive and can
             // match inside the path, for example in a folder name containing "SYSTEM".
-            List<String> mrsyTokens = new List<String> { "-u", "/x", "/U", "SYSTEM" };
+            List<String> mrsyTokens = new List<String> { "-u", "/x", "/X", "/U", "SYSTEM" };
 
             int firstTokenIndex = FirstTokenIndex(strUninstallString, mrsyTokens);
 

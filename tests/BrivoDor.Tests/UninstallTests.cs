@@ -32,6 +32,13 @@ namespace BrivoDor.Tests
             }
         }
 
+        // An MSI uninstall string is split at its uppercase remove switch.
+        [Fact]
+        public void MsiUninstallStringRunsItsUninstaller()
+        {
+            Assert.True(new UninstallClass().ExecuteUninstallation("/bin/true /X{00000000-0000-0000-0000-000000000000}"));
+        }
+
         // An uninstaller that fails the trust check is not run, and the failure sends Uninstall on to MSI removal.
         [Fact]
         public void UntrustedUninstallerReportsFailure()
