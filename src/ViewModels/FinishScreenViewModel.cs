@@ -820,7 +820,7 @@ namespace BrivoDor.ViewModels
             _strtweet = GlobalMethodHandler.GetStringFromID("HPDU_PRINT_TEST_PAGE_STATIC_TWEET");
             _strforum = GlobalMethodHandler.GetStringFromID("HPDU_PRINT_TEST_PAGE_STATIC_6");
             _strinstall = GlobalMethodHandler.GetStringFromID("HPDU_PRINT_TEST_PAGE_STATIC_9");
-            _strquestion = GlobalMethodHandler.GetStringFromID("HPDU_PRINT_TEST_PAGE_STATIC_4");
+            _strquestion = GlobalMethodHandler.GetStringFromID("HPDU_PRINT_TEST_PAGE_STATIC_2");
             _strsupport = GlobalMethodHandler.GetStringFromID("HPDU_PRINT_TEST_PAGE_STATIC_4");
             _strVirtualAgent = GlobalMethodHandler.GetStringFromID("HPDU_VIRTUAL_AGENT_CHAT");
             _strInstantInkSubscription = GlobalMethodHandler.GetStringFromID("HPDU_INSTANT_INK");
