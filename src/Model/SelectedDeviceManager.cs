@@ -2139,13 +2139,14 @@ namespace BrivoDor.Model
                 string strFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 logger.Info("Download Path :{0}", strFilePath);
                 // The downloaded updater runs only when its signature is trusted.
-                if (hardwareDiagnosticCore.IsBinaryTrusted(strFilePath + "\\hpUpsetup.exe"))
+                string strUpdaterPath = strFilePath + "\\hpUpsetup.exe";
+                if (hardwareDiagnosticCore.IsBinaryTrusted(strUpdaterPath))
                 {
-                    Process.Start(strFilePath + "\\hpUpsetup.exe");
+                    Process.Start(strUpdaterPath);
                 }
                 else
                 {
-                    logger.Error("{0} Binary not trusted", strFilePath + "\\hpUpsetup.exe");
+                    logger.Error("{0} Binary not trusted", strUpdaterPath);
                 }
             }
         }
